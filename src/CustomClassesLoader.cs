@@ -1,0 +1,130 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
+
+namespace QuantAnalyzer.Stats {
+	class CustomClassesReg {
+
+		/// <summary>
+		/// Static and unlocked; nothing is ever removed from it.
+		/// </summary>
+		private static List<ICustomClasses> register = new List<ICustomClasses>();
+
+		public static void add(ICustomClasses customClasses) {
+			register.Add(customClasses);
+		}
+
+		/// <summary>
+		/// Does nothing.
+		/// </summary>
+		public static void reloadAll() {
+		}
+
+	}
+
+	public class CustomClassesLoader {
+
+		private List<String> classes;
+		private IEnumerator<String> iterator;
+
+		public CustomClassesLoader(string dirName) {
+			try {
+				// Keeps only public, concrete, top-level classes in exactly this namespace;
+				// compiler-generated names with "<" and nested types with "+" are excluded.
+				// GetTypes can throw on an assembly that fails to load.
+				IEnumerable<Type> types = AppDomain.CurrentDomain.GetAssemblies().SelectMany(x => x.GetTypes())
+					.Where(x => x.Namespace == dirName && !x.IsInterface && !x.IsAbstract && x.IsClass && !x.Name.Contains("<") && !x.FullName.Contains("+") && x.IsPublic);
+				classes = types.Select(x => x.FullName).ToList();
+				iterator = classes.GetEnumerator();
+			} catch (Exception e) {
+				throw e;
+			}
+		}
+
+		public void searchForClasses() {
+			try {
+				IEnumerable<Type> types = AppDomain.CurrentDomain.GetAssemblies().SelectMany(x => x.GetTypes())
+					.Where(x => !x.IsInterface && !x.IsAbstract && x.IsClass && !x.Name.Contains("<") && !x.FullName.Contains("+") && x.IsPublic);
+				classes = types.Select(x => x.FullName).ToList();
+				iterator = classes.GetEnumerator();
+			} catch (Exception e) {
+				throw e;
+			}
+		}
+
+		/// <summary>
+		/// Advances the enumerator, so each call moves one step; call getNext only after this
+		/// returns true.
+		/// </summary>
+		public bool hasNext() {
+			return iterator.MoveNext();
+		}
+
+		public String getNext() {
+			return iterator.Current;
+		}
+
+		public object createInstance(String className) {
+			try {
+				// Type.GetType finds only types in mscorlib or the calling assembly unless the
+				// name is assembly-qualified. Any failure returns null.
+				return Activator.CreateInstance(Type.GetType(className));
+			} catch (Exception) {
+				return null;
+			}
+		}
+
+	}
+
+	public class CustomClassesLoaderCache {
+		static CustomClassesLoaderCache instance = null;
+
+		private List<String> allClasses;
+		public static readonly object synLock = new object();
+
+		public static CustomClassesLoaderCache getInstance() {
+			lock (synLock) {
+				if (instance == null) {
+					instance = new CustomClassesLoaderCache();
+				}
+				return instance;
+			}
+		}
+
+		private CustomClassesLoaderCache() {
+			allClasses = new List<string>();
+			this.reload();
+		}
+
+		/// <summary>
+		/// Prefix match, so "A.B" also matches "A.BC.X".
+		/// </summary>
+		public List<String> getClasses(String packageName) {
+			lock (synLock) {
+				List<string> out2 = new List<string>();
+				for (int i = 0; i < allClasses.Count; i++) {
+					string className = allClasses[i];
+					if (className.StartsWith(packageName)) {
+						out2.Add(className);
+					}
+				}
+				return out2;
+			}
+		}
+
+		/// <summary>
+		/// Replaces the list without taking synLock, so it can race with getClasses.
+		/// </summary>
+		public void reload() {
+			try {
+				allClasses.Clear();
+				// Unlike the loader, this keeps nested and non-public types too.
+				allClasses = AppDomain.CurrentDomain.GetAssemblies().SelectMany(x => x.GetTypes()).Where(x => !x.IsInterface && !x.IsAbstract).Select(x => x.FullName).ToList();
+			} catch	(Exception e) {
+				throw new Exception("Exc.", e);
+			}
+		}
+
+	}
+	
+}

@@ -1,0 +1,30 @@
+namespace QuantAnalyzer.Stats
+{
+	/// <summary>
+	/// Direction codes are stored as sbyte: 0 = both, 1 = long, -1 = short.
+	/// </summary>
+	internal class Directions
+	{
+		public const sbyte Both = 0;
+		public const sbyte Long = 1;
+		public const sbyte Short = -1;
+
+		public static string typeToString(sbyte type)
+		{
+			switch (type)
+			{
+				case (sbyte) Both:
+					return "Both";
+				case (sbyte) Long:
+					return "Long";
+				case (sbyte) Short:
+					return "Short";
+				default:
+					// Any other code prints as "?" rather than throwing.
+					return "?";
+			}
+		}
+
+	}
+
+}

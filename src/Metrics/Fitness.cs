@@ -1,0 +1,21 @@
+namespace QuantAnalyzer.Stats.Metrics
+{
+    /// <summary>
+    /// Column that always shows the value from the Portfolio sub-result.
+    /// </summary>
+    public class Fitness : DatabankColumn
+    {
+        public Fitness()
+            : base(L.t("Fitness"), "Decimal2", 1, 0.0, 0.0, 1.0)
+        {
+            setTooltip(L.t("Fitness rank"));
+            setWidth(45);
+        }
+
+        public override string getValue(ResultsGroup results, string resultKey, sbyte direction, sbyte plType, sbyte sampleType)
+        {
+            // Ignores the requested key, direction and P/L type, and uses "Portfolio", 0 and 10.
+            return base.getValue(results, "Portfolio", 0, 10, sampleType);
+        }
+    }
+}

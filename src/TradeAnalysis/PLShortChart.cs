@@ -1,0 +1,43 @@
+namespace QuantAnalyzer.Stats.TradeAnalysis {
+    /// <summary>
+    /// Pie chart of profit against loss counts; this computeData does not itself filter to short
+    /// trades.
+    /// </summary>
+    public class PLShortChart : TradeAnalysisChart {
+
+        public PLShortChart(){
+            name = L.t("Short Profit/Loss");
+        }
+
+        public override AbstractChart draw(OrdersList orders,sbyte plType,sbyte tradePeriod){
+            PieChart chart = new PieChart();
+            if(orders==null){
+                return chart;
+            }
+            
+            int[] data = computeData(orders,plType);
+            chart.addValue(L.t("Profit"),data[0],ChartsConst.COLOR_GREEN);
+            chart.addValue(L.t("Loss"),data[1],ChartsConst.COLOR_RED);
+
+            return chart;
+        }
+
+        private int[] computeData(OrdersList orders,sbyte plType){
+            int[] values = new int[2];
+            for(int i=0;i<values.Length;i++){
+                values[i] = 0;
+            }
+            for(int i=0;i<orders.size();i++){
+                // Zero P/L counts as profit.
+                if(orders.get(i).getPLByType(plType) >= 0){
+                    values[0]++;
+                }else{
+                    values[1]++;
+                }
+            }
+            return values;
+        }
+
+
+    }
+}
