@@ -1,4 +1,3 @@
-using QuantAnalyzer.Trades;
 using System.Collections;
 using System.Windows.Forms;
 

@@ -1,4 +1,3 @@
-using QuantAnalyzer.Trades;
 
 namespace QuantAnalyzer.Stats
 {

@@ -93,8 +93,8 @@ namespace QuantAnalyzer.Stats
             arr.Add(PlTypes.printPL(profit, plType));
             arr.Add(SQUtils.d2(pf));
             arr.Add(total + "");
-            // printPL with PIPS is used here to add the percent sign.
-            arr.Add(PlTypes.printPL(percentWin, PlTypes.PIPS));
+            // printPL with the percent type adds the percent sign.
+            arr.Add(PlTypes.printPL(percentWin, PlTypes.Percent));
 
             return arr;
         }

@@ -1,4 +1,3 @@
-using QuantAnalyzer.Trades;
 using System;
 using System.Collections.Generic;
 using System.Linq;

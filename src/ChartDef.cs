@@ -1,4 +1,3 @@
-using QuantAnalyzer.DXRates.Client;
 using System.Linq;
 using System.Text;
 

@@ -1,4 +1,3 @@
-using QuantAnalyzer.Strategy;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using QuantAnalyzer.Database;
-using QuantAnalyzer.Resources;
 
 namespace QuantAnalyzer.Stats
 {

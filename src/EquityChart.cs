@@ -11,7 +11,7 @@ namespace QuantAnalyzer.Stats
         public const string PORTFOLIO_ONLY = "Portfolio+only";
         public const string PORTFOLIO_PARTS_ONLY = "Portfolio+parts+only";
         private bool hideYTitle;
-        private sbyte plType = PlTypes.PL;
+        private sbyte plType = PlTypes.Money;
         public string domainAxisType = "trade";
         public const string EQUITY_AREA_FILL_COLOR = "#DAF5FF";
         public const string EQUITY_AREA_FILL_NEGATIVE_COLOR = "#F49C9C";

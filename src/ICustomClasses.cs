@@ -1,4 +1,3 @@
-using QuantAnalyzer.Stats.Indicators;
 
 namespace QuantAnalyzer.Stats
 {

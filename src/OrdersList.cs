@@ -1,7 +1,3 @@
-using QuantAnalyzer.BrowserUtilities;
-using QuantAnalyzer.BrowserUtilities.ResultsTableRelated;
-using Quantanalyzer.Charts;
-using QuantAnalyzer.Heuristics;
 using System;
 using System.Collections.Generic;
 using System.Linq;

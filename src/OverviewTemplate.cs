@@ -101,12 +101,12 @@ namespace QuantAnalyzer.Stats
             String valueStr = d2(value);
             switch (plType)
             {
-                case PlTypes.PL:
+                case PlTypes.Money:
                     return valueStr + " $";
-                case PlTypes.PIPS:
-                    // The PIPS type is shown with a percent sign.
+                case PlTypes.Percent:
+                    // The percent type is shown with a percent sign.
                     return valueStr + " %";
-                case PlTypes.TICKS:
+                case PlTypes.Ticks:
                     return valueStr + " ticks";
                 case 0:
                     return valueStr;

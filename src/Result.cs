@@ -163,8 +163,8 @@ namespace QuantAnalyzer.Stats
             sc.setRGSpecialValues(specialValues);
             sc.initializeWithOrders(filteredOL);
 
-            const sbyte sampleType = SampleTypes.ALL;
-            StatsTypeCombination combination = new StatsTypeCombination(Directions.LONG, PlTypes.PL, sampleType);
+            const sbyte sampleType = SampleTypes.FullSample;
+            StatsTypeCombination combination = new StatsTypeCombination(Directions.Long, PlTypes.Money, sampleType);
             computeSubStats(sc, combination, sampleType);
 
         }
@@ -177,7 +177,7 @@ namespace QuantAnalyzer.Stats
                 // Portfolio orders are sorted by open time before filtering, so the filtered list
                 // keeps that order.
                 resultsGroup.orders().sortPortfolioOrdersByOpenTime();
-                filteredOL = resultsGroup.orders().filter(resultKey, Directions.ALL, SampleTypes.ALL);
+                filteredOL = resultsGroup.orders().filter(resultKey, Directions.Both, SampleTypes.FullSample);
                 // Written into settings before the stats are computed, so PL always includes
                 // commission and swap here; settings must not be null.
                 settings.set("AddCommissionSwapToPL", true);
@@ -191,8 +191,8 @@ namespace QuantAnalyzer.Stats
             sc.setRGSpecialValues(specialValues);
             sc.initializeWithOrders(filteredOL);
 
-            const sbyte sampleType = SampleTypes.ALL;
-            StatsTypeCombination combination = new StatsTypeCombination(Directions.LONG, PlTypes.PL, sampleType);
+            const sbyte sampleType = SampleTypes.FullSample;
+            StatsTypeCombination combination = new StatsTypeCombination(Directions.Long, PlTypes.Money, sampleType);
             computeSubStats(sc, combination, sampleType);
         }
 
@@ -204,23 +204,23 @@ namespace QuantAnalyzer.Stats
         {
             // The computer is refiltered and its order values recomputed for each direction,
             // giving 3 directions × 3 PL types = 9 stored SQStats entries.
-            sc.filterBy(resultKey, Directions.LONG, sampleType);
+            sc.filterBy(resultKey, Directions.Long, sampleType);
             sc.sortAndComputeOrderValues(settings, resultsGroup.symbols());
-            computeStats(sc, combination.set(Directions.LONG, PlTypes.PL, sampleType));
-            computeStats(sc, combination.set(Directions.LONG, PlTypes.PIPS, sampleType));
-            computeStats(sc, combination.set(Directions.LONG, PlTypes.TICKS, sampleType));
+            computeStats(sc, combination.set(Directions.Long, PlTypes.Money, sampleType));
+            computeStats(sc, combination.set(Directions.Long, PlTypes.Percent, sampleType));
+            computeStats(sc, combination.set(Directions.Long, PlTypes.Ticks, sampleType));
 
-            sc.filterBy(resultKey, Directions.SHORT, sampleType);
+            sc.filterBy(resultKey, Directions.Short, sampleType);
             sc.sortAndComputeOrderValues(settings, resultsGroup.symbols());
-            computeStats(sc, combination.set(Directions.SHORT, PlTypes.PL, sampleType));
-            computeStats(sc, combination.set(Directions.SHORT, PlTypes.PIPS, sampleType));
-            computeStats(sc, combination.set(Directions.SHORT, PlTypes.TICKS, sampleType));
+            computeStats(sc, combination.set(Directions.Short, PlTypes.Money, sampleType));
+            computeStats(sc, combination.set(Directions.Short, PlTypes.Percent, sampleType));
+            computeStats(sc, combination.set(Directions.Short, PlTypes.Ticks, sampleType));
 
-            sc.filterBy(resultKey, Directions.ALL, sampleType);
+            sc.filterBy(resultKey, Directions.Both, sampleType);
             sc.sortAndComputeOrderValues(settings, resultsGroup.symbols());
-            computeStats(sc, combination.set(Directions.ALL, PlTypes.PL, sampleType));
-            computeStats(sc, combination.set(Directions.ALL, PlTypes.PIPS, sampleType));
-            computeStats(sc, combination.set(Directions.ALL, PlTypes.TICKS, sampleType));
+            computeStats(sc, combination.set(Directions.Both, PlTypes.Money, sampleType));
+            computeStats(sc, combination.set(Directions.Both, PlTypes.Percent, sampleType));
+            computeStats(sc, combination.set(Directions.Both, PlTypes.Ticks, sampleType));
         }
 
         public void computeStats(StatsComputer sc, StatsTypeCombination combination)

@@ -1,4 +1,3 @@
-using QuantAnalyzer.BrowserUtilities.ResultsTableRelated;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -17,11 +17,11 @@ namespace QuantAnalyzer.Stats
                     return; //not ready yet for walkforward
                 }
                 var r = resultsGroup.subResult(resultkey);
-                // Stagnation stats are always read for SampleTypes.ALL, whatever sampleType was
+                // Stagnation stats are always read for SampleTypes.FullSample, whatever sampleType was
                 // passed.
-                int stgValue = r.stats(direction, plType, SampleTypes.ALL).getInt("Stagnation");
-                long from = r.stats(direction, plType, SampleTypes.ALL).getLong("StagnationFrom");
-                long to = r.stats(direction, plType, SampleTypes.ALL).getLong("StagnationTo");
+                int stgValue = r.stats(direction, plType, SampleTypes.FullSample).getInt("Stagnation");
+                long from = r.stats(direction, plType, SampleTypes.FullSample).getLong("StagnationFrom");
+                long to = r.stats(direction, plType, SampleTypes.FullSample).getLong("StagnationTo");
                 if (stgValue == 0)
                 {
                     return;

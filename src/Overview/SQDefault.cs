@@ -55,7 +55,7 @@ namespace QuantAnalyzer.Stats.Overview
                 return;
             }
 
-            SpecialValues sv = strategyResult.getspecialValues();
+            SettingsMap sv = strategyResult.getspecialValues();
             int strategyErrors = sv.getInt("StrategyProblems", 0);
 
             if (strategyErrors == 0)

@@ -772,7 +772,7 @@ namespace QuantAnalyzer
         }
         public static List<Order> getSpecialOrdersOnly(List<Order> list)
         {
-            return new List<Order>(list.Where(x => list.Any(xp => x.OrderType >= OrderType.Balance)).OrderBy(x => x.OpenTime));
+            return new List<Order>(list.Where(x => list.Any(xp => x.OrderType >= OrderTypes.OP_BALANCE)).OrderBy(x => x.OpenTime));
         }
         public static double computeInitialCapital(List<Order> list)
         {
@@ -1625,12 +1625,12 @@ namespace QuantAnalyzer
 
                         jsonWriter.WriteValue(resultGroup.orders().get(i).Ticket.ToString());
 
-                        if (resultGroup.orders().get(i).OrderType < OrderType.Sell)
+                        if (resultGroup.orders().get(i).OrderType < OrderTypes.OP_SELL)
                         {
                             jsonWriter.WriteValue(resultGroup.orders().get(i).Symbol);
                             jsonWriter.WriteValue("Buy");
                         }
-                        else if (resultGroup.orders().get(i).OrderType == OrderType.Balance)
+                        else if (resultGroup.orders().get(i).OrderType == OrderTypes.OP_BALANCE)
                         {
                             jsonWriter.WriteValue("Balance");
                             if (resultGroup.orders().get(i).PL > 0) { jsonWriter.WriteValue("Deposit"); }
@@ -1650,7 +1650,7 @@ namespace QuantAnalyzer
                         jsonWriter.WriteValue(resultGroup.orders().get(i).PL.ToString().Replace(',', '.'));
                         jsonWriter.WriteValue(SQUtils.d2(resultGroup.orders().get(i).AccountBalance).Replace(',', '.'));
 
-                        if (resultGroup.orders().get(i).SampleType == SampleType.InSample)
+                        if (resultGroup.orders().get(i).SampleType == SampleTypes.InSample)
                         {
                             jsonWriter.WriteValue("IS");
                         }

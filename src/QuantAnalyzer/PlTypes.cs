@@ -1,4 +1,3 @@
-using QuantAnalyzer.Trades;
 using System.Windows.Forms;
 
 namespace QuantAnalyzer

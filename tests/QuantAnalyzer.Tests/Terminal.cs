@@ -1,0 +1,80 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using Newtonsoft.Json.Linq;
+using TerminalHost;
+using Xunit;
+
+// The analyzer keeps one window, one history and one set of settings for the whole process.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace QuantAnalyzer.Tests
+{
+    /// <summary>
+    /// Drives the analyzer as the terminal example does, in a working folder laid out by the
+    /// install step. A test class derives from it so that each test ends with deinit_GUI.
+    /// </summary>
+    public abstract class Terminal : IDisposable
+    {
+        public static readonly string WorkFolder = Install();
+
+        public const string Deposit = "1;0;2020.01.02 09:00;0;2020.01.02 09:00;0;;6;0;10000;0;0;0;0;0;Deposit;0;0;0";
+
+        static string Install()
+        {
+            string repo = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(repo, "install.sh")))
+            {
+                repo = Path.GetDirectoryName(repo.TrimEnd('/'));
+            }
+            string work = Path.Combine(Path.GetTempPath(), "mtqa-tests-" + Guid.NewGuid().ToString("N"));
+            Process install = Process.Start(new ProcessStartInfo("bash", "\"" + Path.Combine(repo, "install.sh") + "\" \"" + work + "\"") { UseShellExecute = false });
+            install.WaitForExit();
+            Assert.Equal(0, install.ExitCode);
+            Environment.CurrentDirectory = work;
+            return work;
+        }
+
+        protected Terminal()
+        {
+            Environment.CurrentDirectory = WorkFolder;
+        }
+
+        /// <summary>A history row in the example's format; times are "yyyy.MM.dd HH:mm".</summary>
+        public static string Trade(int ticket, string symbol, int type, string open, string close, double profit, string comment = "", int magic = 0, double commission = 0)
+        {
+            return string.Join(";", ticket, magic, open, "1.1", close, "1.2", symbol, type, "1", profit.ToString(CultureInfo.InvariantCulture),
+                "0", "0", "0", "0", commission.ToString(CultureInfo.InvariantCulture), comment, "0.00001", "1", "5");
+        }
+
+        /// <summary>init_GUI, the history, and the window shown, as the terminal starts it.</summary>
+        public static void Start(params string[] rows)
+        {
+            QuantAnalyzer.init_GUI(WorkFolder, WorkFolder, "Terminal", "USD", 0);
+            Send(rows);
+            QuantAnalyzer.setVisible_GUI(true);
+        }
+
+        public static void Send(params string[] rows)
+        {
+            History.Parse(rows).Send();
+        }
+
+        public static JObject Get(string request)
+        {
+            return JObject.Parse(Program.Request(request));
+        }
+
+        public static string Log()
+        {
+            string log = Path.Combine(WorkFolder, "C:\\MTQuantAnalyzer\\Logs\\error.log");
+            return File.Exists(log) ? File.ReadAllText(log) : "";
+        }
+
+        public void Dispose()
+        {
+            QuantAnalyzer.deinit_GUI();
+        }
+    }
+}
