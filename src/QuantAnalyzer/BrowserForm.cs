@@ -327,6 +327,7 @@ namespace QuantAnalyzer
             {
                 string[] str = { ex.Source.ToString(), ex.Message.ToString(), ex.StackTrace.ToString() };
                 File.WriteAllLines(@"C:\MTQuantAnalyzer\Logs\error.log", str);
+                infoUpdateForm.Visible = false;
                 return false;
             }
         }

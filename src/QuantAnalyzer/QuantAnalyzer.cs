@@ -233,6 +233,7 @@ namespace QuantAnalyzer
 				// Saves user data before Close, since the form may be disposed afterwards. There
 				// is no null guard here, so calling this before init_GUI lands in the catch.
 				main_W.save_user_data();
+				main_W.Deinit();
 				main_W.Close();
 
 			}

@@ -36,9 +36,20 @@ namespace QuantAnalyzer.Tests
             return work;
         }
 
+        /// <summary>Each test starts as on a fresh install: nothing saved in the data folder.</summary>
         protected Terminal()
         {
             Environment.CurrentDirectory = WorkFolder;
+            foreach (string name in new[] { "data.bin", "settings.bin", "config.xml" })
+            {
+                File.Delete(DataFile(name));
+            }
+        }
+
+        /// <summary>A file of the install folder's data folder, under the name the code opens.</summary>
+        public static string DataFile(string name)
+        {
+            return Path.Combine(WorkFolder, "C:\\MTQuantAnalyzer\\Resources\\MTANALYZER\\data\\" + name);
         }
 
         /// <summary>A history row in the example's format; times are "yyyy.MM.dd HH:mm".</summary>
@@ -72,9 +83,19 @@ namespace QuantAnalyzer.Tests
             return File.Exists(log) ? File.ReadAllText(log) : "";
         }
 
+        /// <summary>The terminal closes the analyzer and unloads it: a later Start opens a new window.</summary>
+        public static void Stop()
+        {
+            if (QuantAnalyzer.main_W != null && !QuantAnalyzer.main_W.IsDisposed)
+            {
+                QuantAnalyzer.deinit_GUI();
+                QuantAnalyzer.main_W.Dispose();
+            }
+        }
+
         public void Dispose()
         {
-            QuantAnalyzer.deinit_GUI();
+            Stop();
         }
     }
 }
