@@ -143,9 +143,9 @@ namespace QuantAnalyzer.Stats
 			if (accountSize == 0.0) {
 				result = pl;
 			} else {
-				// Divides by balance plus 100, so PL 100 on 10000 gives about 0.990, not 1.0; a
-				// zero balance returns PL unchanged.
-				result = 100.0 * pl / (accountSize + 100.0);
+				// PL as a percent of the balance, so PL 100 on 10000 gives 1.0; a zero balance
+				// returns PL unchanged.
+				result = 100.0 * pl / accountSize;
 			}
 			return result;
 		}

@@ -206,7 +206,7 @@ namespace QuantAnalyzer.Stats
                 {
                     if (combination.getPLType() != 10)
                     {
-                        SQStats balanceStats = result.stats(1, 10,
+                        SQStats balanceStats = result.stats(combination.getDirection(), 10,
                             combination.getSampleType());
                         stats.copyValuesFrom(balanceStats);
                     }
@@ -253,7 +253,7 @@ namespace QuantAnalyzer.Stats
                     sbyte[] directionRestrictions = current.getDirectionRestrictions();
                     if (directionRestrictions.Length != 0)
                     {
-                        SQUtils.isInByteArray(combination.getDirection(), directionRestrictions);
+                        restricted = !SQUtils.isInByteArray(combination.getDirection(), directionRestrictions);
                     }
                 }
 

@@ -16,7 +16,7 @@ namespace QuantAnalyzer.Stats.Metrics
 
         public override double compute(SQStats stats, StatsTypeCombination combination, OrdersList ordersList, SettingsMap settings, SQStats statsLong, SQStats statsShort)
         {
-            int netProfit = stats.getInt("NetProfit");
+            double netProfit = stats.getDouble("NetProfit");
             int totalTradingMonths = stats.getInt("TotalTradingMonths");
 
             // safeDivide covers zero trading months, for example 1200 over 12 months gives 100.00.

@@ -15,7 +15,7 @@ namespace QuantAnalyzer.Stats.Metrics
 
         public override double compute(SQStats stats, StatsTypeCombination combination, OrdersList ordersList, SettingsMap settings, SQStats statsLong, SQStats statsShort)
         {
-            int netProfit = stats.getInt("NetProfit");
+            double netProfit = stats.getDouble("NetProfit");
             int totalTradingYears = stats.getInt("TotalTradingYears");
 
             // With no trading years the division goes through safeDivide, for example 5000 over 4

@@ -1,7 +1,7 @@
 namespace QuantAnalyzer.Stats.Metrics
 {
     /// <summary>
-    /// Column dividing the GrossProfit stat by the number of trades.
+    /// Column dividing the NetProfit stat by the number of trades.
     /// </summary>
     public class AvgTrade : DatabankColumn
     {
@@ -10,13 +10,13 @@ namespace QuantAnalyzer.Stats.Metrics
         {
             // Both dependencies must be in stats before compute reads them.
             setDependencies("NumberOfTrades");
-            setDependencies("GrossProfit");
+            setDependencies("NetProfit");
             setTooltip(L.t("Average Trade"));
         }
 
         public override double compute(SQStats stats, StatsTypeCombination combination, OrdersList ordersList, SettingsMap settings, SQStats statsLong, SQStats statsShort)
         {
-            double profit = stats.getDouble("GrossProfit");
+            double profit = stats.getDouble("NetProfit");
             int nrTrades = stats.getInt("NumberOfTrades");
 
             // Rounded to four decimals rather than round2, for example 100 over 3 trades gives

@@ -69,7 +69,7 @@ namespace QuantAnalyzer.Stats.Metrics
             if (equity <= 0 || pl > equity)
                 return -1;
 
-            return pl / ((100.0 + equity) / 100.0);
+            return pl / (equity / 100.0);
         }
     }
 }

@@ -167,7 +167,7 @@ namespace QuantAnalyzer.Stats.Metrics
 		    setDirectionRestrictions(0);
 	    }
 
-        private readonly long DAY_DURATION = 86400000L;
+        private readonly long DAY_DURATION = 86400L;
 
         public override double compute(SQStats stats, StatsTypeCombination combination, OrdersList ordersList, SettingsMap settings, SQStats statsLong, SQStats statsShort) {
             List<double> tradingReturns = computeDailyReturn(ordersList);
@@ -235,7 +235,7 @@ namespace QuantAnalyzer.Stats.Metrics
                 }
 
                 daysToAdd += 1;
-                // Each step adds exactly one day in milliseconds, so the grid covers every day
+                // Each step adds exactly one day in seconds, so the grid covers every day
                 // from the first close through the last close.
                 dayTime += DAY_DURATION;
             } while (dayTime <= max);
@@ -309,7 +309,7 @@ namespace QuantAnalyzer.Stats.Metrics
             }
 
             int totalTrades = stats.getInt("NumberOfTrades");
-            double avgTradesPerMonth = stats.getInt("AvgTradesPerMonth");
+            double avgTradesPerMonth = stats.getDouble("AvgTradesPerMonth");
 
             double sqn = 0;
             double sqnScore = 0;

@@ -226,7 +226,7 @@ namespace QuantAnalyzer
 		}
 		
 		/// <summary>
-		/// Copies every field except Profit, Commision, Expiration, Type and the worst-day equity,
+		/// Copies every field except Profit, Expiration, Type and the worst-day equity,
 		/// which keep their current values.
 		/// </summary>
 		public void setFromOrder( Order o )
@@ -259,6 +259,7 @@ namespace QuantAnalyzer
 			PctDD  					 = o.PctDD;
 			PipsDD 					 = o.PipsDD;
 			CommSwap  				 = o.CommSwap;
+			Commision 				 = o.Commision;
 			CommSwapApplied 		 = o.CommSwapApplied;
 			MAE 		  				 = o.MAE;
 			PctMAE		  			 = o.PctMAE;

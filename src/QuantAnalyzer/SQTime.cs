@@ -407,8 +407,8 @@ namespace QuantAnalyzer
 		}
 
 		/// <summary>
-		/// Counts both ends inclusively: any two different instants less than a day apart give 1,
-		/// equal inputs give 0.
+		/// Counts the whole days between the two instants: ten days apart give 10, instants less
+		/// than a day apart give 0.
 		/// </summary>
 		public static int getDaysBetween(long msFrom, long msTo) {
 			if (msFrom > msTo)
@@ -417,7 +417,7 @@ namespace QuantAnalyzer
 				DateTime dtFrom = new DateTime(dt1970base.Ticks + msFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
 				DateTime dtTo = new DateTime(dt1970base.Ticks + msTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
 
-				return (int)dtFrom.Subtract(dtTo).TotalDays + 1; 
+				return (int)dtFrom.Subtract(dtTo).TotalDays; 
 			}
 			else if (msTo > msFrom)
 			{
@@ -425,7 +425,7 @@ namespace QuantAnalyzer
 				DateTime dtFrom = new DateTime(dt1970base.Ticks + msFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
 				DateTime dtTo = new DateTime(dt1970base.Ticks + msTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
 
-				return (int)dtTo.Subtract(dtFrom).TotalDays + 1;
+				return (int)dtTo.Subtract(dtFrom).TotalDays;
 			}
 			
 			return 0;

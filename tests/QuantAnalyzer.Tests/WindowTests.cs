@@ -43,6 +43,7 @@ namespace QuantAnalyzer.Tests
 
             QuantAnalyzer.deinit_GUI();
             Assert.True(File.Exists(DataFile("data.bin")));
+            Assert.Null(BrowserForm.history_orders);
             QuantAnalyzer.main_W.Dispose();
             Assert.True(QuantAnalyzer.exit_request());
         }
