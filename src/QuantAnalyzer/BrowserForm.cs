@@ -1088,8 +1088,8 @@ namespace QuantAnalyzer
                 int firstY = 0, lastY = 0; //updated years from min to max
                 try
                 {
-                    firstY = SQTime.getYear(resultGroup.orders().getAll().First().CloseTime);
-                    lastY = SQTime.getYear(resultGroup.orders().getAll().Last().CloseTime);
+                    firstY = resultGroup.orders().getAll().Min(o => SQTime.getYear(o.getTimeByPeriodType(period)));
+                    lastY = resultGroup.orders().getAll().Max(o => SQTime.getYear(o.getTimeByPeriodType(period)));
                 }
                 catch (Exception) { }
                 
@@ -1664,14 +1664,14 @@ namespace QuantAnalyzer
                         {
                             if (string.Equals(resultGroup.orders().get(i).Comment, "[sl]")) { jsonWriter.WriteValue("ATS SL"); }
                             else if (string.Equals(resultGroup.orders().get(i).Comment, "[tp]")) { jsonWriter.WriteValue("ATS TP"); }
-                            else if (resultGroup.orders().get(i).Comment.Contains("so:")) { jsonWriter.WriteValue("ATS MARGIN"); }
+                            else if (resultGroup.orders().get(i).Comment.Contains("so;")) { jsonWriter.WriteValue("ATS MARGIN"); }
                             else { jsonWriter.WriteValue("ATS"); }
                         }
                         else
                         {
                             if (string.Equals(resultGroup.orders().get(i).Comment, "[sl]")) { jsonWriter.WriteValue("SL"); }
                             else if (string.Equals(resultGroup.orders().get(i).Comment, "[tp]")) { jsonWriter.WriteValue("TP"); }
-                            else if (resultGroup.orders().get(i).Comment.Contains("so:")) { jsonWriter.WriteValue("MARGIN"); }
+                            else if (resultGroup.orders().get(i).Comment.Contains("so;")) { jsonWriter.WriteValue("MARGIN"); }
                             else { jsonWriter.WriteValue("MANUAL"); }
                         }
 

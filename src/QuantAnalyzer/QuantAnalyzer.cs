@@ -338,7 +338,7 @@ namespace QuantAnalyzer
 							o.MCloseType = "ATS SL";
 						else if (String.Equals(o.Comment, "[tp]"))
 							o.MCloseType = "ATS TP";
-						else if (o.Comment.Contains("so:"))
+						else if (o.Comment.Contains("so;"))
 							o.MCloseType = "ATS MARGIN";
 						else
 							o.MCloseType = "ATS";
@@ -349,7 +349,7 @@ namespace QuantAnalyzer
 							o.MCloseType = "SL";
 						else if (String.Equals(o.Comment, "[tp]"))
 							o.MCloseType = "TP";
-						else if (o.Comment.Contains("so:"))
+						else if (o.Comment.Contains("so;"))
 							o.MCloseType = "MARGIN";
 						else
 							o.MCloseType = "MANUAL";

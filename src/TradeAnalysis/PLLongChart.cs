@@ -1,7 +1,6 @@
 namespace QuantAnalyzer.Stats.TradeAnalysis {
     /// <summary>
-    /// Pie chart of profit against loss counts; this computeData does not itself filter to long
-    /// trades.
+    /// Pie chart of profit against loss counts of the long trades.
     /// </summary>
     public class PLLongChart : TradeAnalysisChart {
 
@@ -28,6 +27,7 @@ namespace QuantAnalyzer.Stats.TradeAnalysis {
                 values[i] = 0;
             }
             for(int i=0;i<orders.size();i++){
+                if(!orders.get(i).isLongMQL4()) continue;
                 // Zero P/L counts as profit.
                 if(orders.get(i).getPLByType(plType) >= 0){
                     values[0]++;

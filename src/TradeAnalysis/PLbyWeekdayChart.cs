@@ -27,7 +27,7 @@ namespace QuantAnalyzer.Stats.TradeAnalysis {
         }
 
         private double[] computeData(OrdersList orders, sbyte plType, sbyte tradePeriod) {
-            //xAxis 0..6 Mon-Sun
+            //xAxis 0..6 Sun-Sat
             double[] values = new double[7];
             int day;
             for (int i = 0; i < values.Length; i++) {
@@ -36,9 +36,8 @@ namespace QuantAnalyzer.Stats.TradeAnalysis {
 
             for (int i = 0; i < orders.size(); i++) {
                 Order order = orders.get(i);
-                day = SQTime.getDayOfWeek(order.getTimeByPeriodType(tradePeriod));
-                // SQTime.getDayOfWeek must return 0..6, because the value is used directly as an
-                // index into the 7-slot array.
+                // Monday 1 .. Sunday 7 becomes 1..6 and Sunday 0, the slots dayToString names.
+                day = SQTime.getDayOfWeek(order.getTimeByPeriodType(tradePeriod)) % 7;
                 values[day] += order.getPLByType(plType);
             }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace QuantAnalyzer.Stats.TradeAnalysis {
     /// <summary>
@@ -31,8 +32,8 @@ namespace QuantAnalyzer.Stats.TradeAnalysis {
 
 
 
-            // Bars follow the dictionary's enumeration order and are not sorted by year.
-            foreach (KeyValuePair<int,double> entry in computeData(orders,plType,tradePeriod))
+            // One bar a year, in order of the years.
+            foreach (KeyValuePair<int,double> entry in computeData(orders,plType,tradePeriod).OrderBy(x => x.Key))
             {
                 chart.addValue(L.t("P/L"),entry.Key,System.Convert.ToDecimal(entry.Value));
             }

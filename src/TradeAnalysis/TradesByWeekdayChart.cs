@@ -26,7 +26,7 @@ namespace QuantAnalyzer.Stats.TradeAnalysis {
         }
 
         private int[] computeData(OrdersList orders,sbyte plType,sbyte tradePeriod){
-            //xAxis 0..6 Mon-Sun
+            //xAxis 0..6 Sun-Sat
             int[] values = new int[7];
             int day;
 
@@ -35,8 +35,8 @@ namespace QuantAnalyzer.Stats.TradeAnalysis {
             }
 
             for(int i=0;i<orders.size();i++){
-                day = SQTime.getDayOfWeek(orders.get(i).getTimeByPeriodType(tradePeriod)); // day variable can be 0..6
-                // The weekday value is used directly as the index, so it must be within 0..6.
+                // Monday 1 .. Sunday 7 becomes 1..6 and Sunday 0, the slots dayToString names.
+                day = SQTime.getDayOfWeek(orders.get(i).getTimeByPeriodType(tradePeriod)) % 7;
                 values[day]++;
                 
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace QuantAnalyzer.Stats.TradeAnalysis {
     /// <summary>
@@ -17,8 +18,8 @@ namespace QuantAnalyzer.Stats.TradeAnalysis {
                 return chart;
             }
             
-            // Years appear in the dictionary's enumeration order and are not sorted.
-            foreach (KeyValuePair<int, int> entry in computeData(orders,plType,tradePeriod))
+            // One bar a year, in order of the years.
+            foreach (KeyValuePair<int, int> entry in computeData(orders,plType,tradePeriod).OrderBy(x => x.Key))
             {
                 chart.addValue(L.t("Trades"),entry.Key,System.Convert.ToDecimal(entry.Value));
             }

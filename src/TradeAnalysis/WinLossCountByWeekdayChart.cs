@@ -41,8 +41,8 @@ namespace QuantAnalyzer.Stats.TradeAnalysis {
 
             for(int i=0;i<orders.size();i++){
                 Order order = orders.get(i);
-                // The weekday value is used directly as the row index, so it must be within 0..6.
-                day = SQTime.getDayOfWeek(order.getTimeByPeriodType(tradePeriod)); //day can be 0 to 6
+                // Monday 1 .. Sunday 7 becomes 1..6 and Sunday 0, the rows dayToString names.
+                day = SQTime.getDayOfWeek(order.getTimeByPeriodType(tradePeriod)) % 7;
                 // Only strictly positive P/L is a win, so zero counts as a loss.
                 if(order.getPLByType(plType) > 0){
                     values[day,0]++;

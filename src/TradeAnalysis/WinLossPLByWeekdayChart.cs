@@ -34,8 +34,7 @@ namespace QuantAnalyzer.Stats.TradeAnalysis
             //add in chart data
             for (int i = 0; i < tab.GetLength(0); i++)
             {
-                // dayToString receives the same raw index, so its numbering must match the one
-                // getDayOfWeek returns.
+                // dayToString names the rows: 0 Sunday .. 6 Saturday.
                 br.addValue("winners", dayToString(i), Convert.ToDecimal(tab[i, 0]));
                 br.addValue("losers", dayToString(i), Convert.ToDecimal(tab[i, 1]));
             }
@@ -67,9 +66,8 @@ namespace QuantAnalyzer.Stats.TradeAnalysis
             {
                 Order order = orders.get(i);
 
-                // SQTime.getDayOfWeek is used unshifted as the row index, so it must return 0..6
-                // or the array write throws IndexOutOfRangeException.
-                int day = SQTime.getDayOfWeek(order.getTimeByPeriodType(tradePeriod));
+                // Monday 1 .. Sunday 7 becomes 1..6 and Sunday 0, the rows dayToString names.
+                int day = SQTime.getDayOfWeek(order.getTimeByPeriodType(tradePeriod)) % 7;
                 double pl = order.getPLByType(plType);
 
                 // A zero P/L trade falls into losers but changes no total; losses of -10 and -15

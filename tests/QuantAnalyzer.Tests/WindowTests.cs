@@ -17,8 +17,9 @@ namespace QuantAnalyzer.Tests
             Trade(2, "EURUSD", 0, "2020.01.06 10:00", "2020.01.08 16:30", -300, "[sl]"),
             Trade(3, "GBPUSD", 1, "2020.02.03 08:15", "2020.02.05 12:00", 500, "[tp]", 1001),
             Trade(4, "EURUSD", 2, "2020.02.10 08:00", "2020.02.10 08:00", 0),
-            Trade(5, "EURUSD", 1, "2020.03.10 14:00", "2020.03.10 18:45", 150, "hand", 1001),
+            Trade(5, "EURUSD", 1, "2020.03.10 14:00", "2020.03.10 18:45", -150, "so: 50%/100/80"),
             Trade(6, "", 6, "2020.04.01 00:00", "2020.04.01 00:00", -1000, "Withdrawal"),
+            Trade(7, "GBPUSD", 0, "2020.05.04 10:00", "2020.05.05 10:00", -90, "so: 40%/100/80", 1001),
         };
 
         [Fact]
@@ -54,8 +55,8 @@ namespace QuantAnalyzer.Tests
             Start(History);
 
             Assert.Equal(10000, BrowserForm.initial_deposit);
-            Assert.Equal(new[] { 2, 3, 5, 6 }, BrowserForm.history_orders.Select(o => o.Ticket));
-            Assert.Equal(new[] { "SL", "ATS TP", "ATS", "MANUAL" }, BrowserForm.history_orders.Select(o => o.MCloseType));
+            Assert.Equal(new[] { 2, 3, 5, 6, 7 }, BrowserForm.history_orders.Select(o => o.Ticket));
+            Assert.Equal(new[] { "SL", "ATS TP", "MARGIN", "MANUAL", "ATS MARGIN" }, BrowserForm.history_orders.Select(o => o.MCloseType));
 
             Send(Trade(7, "USDJPY", 0, "2021.01.04 10:00", "2021.01.05 10:00", 80));
             Assert.Equal(new[] { 7 }, BrowserForm.history_orders.Select(o => o.Ticket));
