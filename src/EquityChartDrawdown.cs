@@ -32,9 +32,9 @@ namespace QuantAnalyzer.Stats
                 drawdownSubchart.addDataset(subchartDs);
 
                 Order order;
-                // Single results and the portfolio itself use each order's own stored drawdown.
-                // Portfolio parts recompute it from their own starting capital.
-                if (!resultsGroup.isPortfolio() || resultKey.Equals("Portfolio"))
+                // Single results use each order's own stored drawdown. A portfolio and its parts
+                // share the Order objects, so they recompute it from their own starting capital.
+                if (!resultsGroup.isPortfolio())
                 {
                     for (int i = 0; i < orders.size(); i++)
                     {

@@ -150,7 +150,7 @@ namespace QuantAnalyzer.Stats
             // a flat line.
             if (orders.size() < 2)
             {
-                MainChartDataset chartDataset = new MainChartDataset(getDaysBetween(msFrom, msTo) + 1);
+                MainChartDataset chartDataset = new MainChartDataset(2);
 
                 long time = SQTime.getDateInMs(orders.get(0).CloseTime);
                 double pl = (Math.Round(Math.Round(orders.get(0).PL, 2) + Math.Round(orders.get(0).CommSwap, 2) + Math.Round(orders.get(0).Commision, 2), 2));
@@ -178,9 +178,9 @@ namespace QuantAnalyzer.Stats
                 a++;
                 if (transactions.Any(m => m.Item1 == time1))
                 {
-                    // FindIndex picks the first trade of the day, so a day with several closes
-                    // shows the equity after its first close, not its last.
-                    chartDataset1.addValue(time1, transactions[transactions.FindIndex(m => m.Item1 == time1)].Item2);
+                    // FindLastIndex picks the last trade of the day, so the day shows its closing
+                    // equity.
+                    chartDataset1.addValue(time1, transactions[transactions.FindLastIndex(m => m.Item1 == time1)].Item2);
                 }
                 else
                 {

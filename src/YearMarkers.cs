@@ -41,15 +41,7 @@ namespace QuantAnalyzer.Stats
             for (int i = 0; i < orders.size(); i++)
             {
                 var order = orders.get(i);
-                // The first order's year comes from OpenTime, later ones from CloseTime.
-                if (i < 1)
-                {
-                    year = SQTime.getYear(order.OpenTime);
-                }
-                else
-                {
-                    year = SQTime.getYear(order.CloseTime);
-                }
+                year = SQTime.getYear(order.CloseTime);
 
                 if (!list.Any())
                 {
@@ -84,7 +76,7 @@ namespace QuantAnalyzer.Stats
                 if (list[list.Count - 1].to == 0)
                 {
                     list[list.Count - 1].to = xaxis.Equals("time")
-                        ? SQTime.getYearInMs(orders.get(orders.size() - 1).CloseTime)
+                        ? orders.get(orders.size() - 1).CloseTime * 1000
                         : orders.size() - 1;
                 }
             }

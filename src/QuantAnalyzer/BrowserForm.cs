@@ -1229,6 +1229,7 @@ namespace QuantAnalyzer
                     orders = new OrdersList("EquityChartPrintID", BrowserForm.history_orders).filter(resultKeyFilter, direction, type);
                 }
 
+                orders.sortPortfolioOrdersByCloseTime();
                 ResultsGroup resultGroup = new ResultsGroup("EquityChartPrint", orders);
                 resultGroup.createSymbolMapFromOrders();
                 SettingsMap settings = new SettingsMap();
