@@ -305,7 +305,7 @@ namespace QuantAnalyzer
 
                 using (var wb = new WebClient())
                 {
-                    xml = wb.DownloadString("http://updates.example/ninstall/mtqa/update_info.xml");
+                    xml = wb.DownloadString(QuantAnalyzer.ServerUrl("http://updates.example/ninstall/mtqa/update_info.xml"));
                 }
 
                 var nodes = ParseXmlData(xml);
@@ -363,7 +363,7 @@ namespace QuantAnalyzer
                         ["b"] = body
                     };
 
-                    var response = wb.UploadValues("https://api.vendor.example/recheck/mtqa", data);
+                    var response = wb.UploadValues(QuantAnalyzer.ServerUrl("https://api.vendor.example/recheck/mtqa"), data);
                     var responseString = Encoding.Default.GetString(response);
 
                     if (responseString.Contains("success")) { error = true; }
@@ -626,7 +626,7 @@ namespace QuantAnalyzer
                 string source_url = "https://api.vendor.example/mtqa/";
                 string filename = "update.zip";
 
-                return FileDownloader.DownloadFile(source_url + filename, @"C:\MTQuantAnalyzer\Resources\MTANALYZER\data\" + filename, timeoutInSeconds * 1000);
+                return FileDownloader.DownloadFile(QuantAnalyzer.ServerUrl(source_url + filename), @"C:\MTQuantAnalyzer\Resources\MTANALYZER\data\" + filename, timeoutInSeconds * 1000);
             }
             catch (Exception ex)
             {

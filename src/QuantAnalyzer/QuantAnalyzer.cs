@@ -411,6 +411,18 @@ namespace QuantAnalyzer
 			return newUrl.Replace('+', ' ');
 		}
 
+		/// <summary>
+		/// The vendor's servers. When the environment variable MTQA_SERVER is set, for example
+		/// "http://127.0.0.1:8085", it takes the place of the URL's scheme and host and the path is
+		/// kept; unset, the URL stays as written.
+		/// </summary>
+		public static string ServerUrl(string url)
+		{
+			string server = Environment.GetEnvironmentVariable("MTQA_SERVER");
+			if (string.IsNullOrEmpty(server)) return url;
+			return server.TrimEnd('/') + new Uri(url).PathAndQuery;
+		}
+
 		public static MemoryStream GenerateStreamFromString(string value)
 		{
 			return new MemoryStream(Encoding.UTF8.GetBytes(value ?? ""));

@@ -93,7 +93,7 @@ namespace QuantAnalyzer.Tests
             }
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Stop();
         }
