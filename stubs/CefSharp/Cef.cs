@@ -1,4 +1,4 @@
-// Stand-in for the CefSharp package's global entry points (the embedded Chromium browser).
+// Stand-in for the CefSharp package's global entry points and start-up settings (the embedded Chromium browser).
 // The browser is a renderer and is not rebuilt here: these members only keep the state the
 // analyzer reads back (whether the browser is initialized); no native browser process starts.
 using System;
@@ -14,7 +14,7 @@ namespace CefSharp
         {
         }
 
-        public static bool Initialize(CefSettingsBase settings, bool performDependencyCheck, IBrowserProcessHandler browserProcessHandler)
+        public static bool Initialize(WinForms.CefSettings settings, bool performDependencyCheck, IBrowserProcessHandler browserProcessHandler)
         {
             IsInitialized = true;
             return true;
@@ -52,30 +52,6 @@ namespace CefSharp
         public ISchemeHandlerFactory SchemeHandlerFactory { get; set; }
     }
 
-    /// <summary>The settings the analyzer sets before it starts the browser; the stand-in only keeps them.</summary>
-    public abstract class CefSettingsBase
-    {
-        public string CachePath { get; set; }
-        public string LogFile { get; set; }
-        public LogSeverity LogSeverity { get; set; }
-        public string BrowserSubprocessPath { get; set; }
-        public string LocalesDirPath { get; set; }
-        public string ResourcesDirPath { get; set; }
-        public bool PackLoadingDisabled { get; set; }
-        public Dictionary<string, string> CefCommandLineArgs { get; } = new Dictionary<string, string>();
-        public List<CefCustomScheme> CefCustomSchemes { get; } = new List<CefCustomScheme>();
-
-        public void RegisterScheme(CefCustomScheme scheme)
-        {
-            CefCustomSchemes.Add(scheme);
-        }
-
-        public void DisableGpuAcceleration()
-        {
-            CefCommandLineArgs["disable-gpu"] = "1";
-        }
-    }
-
     /// <summary>Holds the native library loaded; the stand-in has none to load.</summary>
     public class CefLibraryHandle : IDisposable
     {
@@ -104,6 +80,33 @@ namespace CefSharp.SchemeHandler
     {
         public FolderSchemeHandlerFactory(string rootFolder, string schemeName, string hostName, string defaultPage, System.IO.FileShare resourceFileShare)
         {
+        }
+    }
+}
+
+namespace CefSharp.WinForms
+{
+    /// <summary>The settings the analyzer sets before it starts the browser; the stand-in only keeps them.</summary>
+    public class CefSettings
+    {
+        public string CachePath { get; set; }
+        public string LogFile { get; set; }
+        public LogSeverity LogSeverity { get; set; }
+        public string BrowserSubprocessPath { get; set; }
+        public string LocalesDirPath { get; set; }
+        public string ResourcesDirPath { get; set; }
+        public bool PackLoadingDisabled { get; set; }
+        public Dictionary<string, string> CefCommandLineArgs { get; } = new Dictionary<string, string>();
+        private readonly List<CefCustomScheme> schemes = new List<CefCustomScheme>();
+
+        public void RegisterScheme(CefCustomScheme scheme)
+        {
+            schemes.Add(scheme);
+        }
+
+        public void DisableGpuAcceleration()
+        {
+            CefCommandLineArgs["disable-gpu"] = "1";
         }
     }
 }

@@ -9,10 +9,6 @@ using System.Windows.Forms;
 
 namespace CefSharp.WinForms
 {
-    public class CefSettings : CefSettingsBase
-    {
-    }
-
     public class ChromiumWebBrowser : Control, IWebBrowser
     {
         private readonly Dictionary<string, byte[]> resources = new Dictionary<string, byte[]>();

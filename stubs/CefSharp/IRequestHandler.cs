@@ -51,8 +51,6 @@ namespace CefSharp
 
     public class Cookie
     {
-        public string Name { get; set; }
-        public string Value { get; set; }
     }
 
     public enum CefReturnValue
