@@ -1,42 +1,20 @@
 using System.Collections.Generic;
-using System.Windows.Forms;
 
 namespace QuantAnalyzer
 {
     /// <summary>
     /// Tells the user that the update server offers another version than the running one.
     /// </summary>
-    public class AutoUpdateForm : Form
+    public class AutoUpdateForm : InfoForm
     {
-        private Label label1;
-
         /// <param name="nodes">The leaf values of the update server's XML.</param>
         public AutoUpdateForm(Dictionary<string, string> nodes)
+            : base("A new version " + nodes["version"] + " is available (installed: " + QuantAnalyzer.QA_version + ").")
         {
-            InitializeComponent();
-            this.label1.Text = "A new version " + nodes["version"] + " is available (installed: " + QuantAnalyzer.QA_version + ").";
-        }
-
-        private void InitializeComponent()
-        {
-            this.label1 = new Label();
-            this.SuspendLayout();
-            // 
-            // label1
-            // 
-            this.label1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.label1.Name = "label1";
-            this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            // 
-            // AutoUpdateForm
-            // 
             this.ClientSize = new System.Drawing.Size(400, 120);
-            this.Controls.Add(this.label1);
-            this.Name = "AutoUpdateForm";
-            this.ShowIcon = false;
-            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.ShowInTaskbar = true;
             this.Text = "MTQuantAnalyzer update";
-            this.ResumeLayout(false);
         }
     }
 }
