@@ -15,15 +15,12 @@ namespace CefSharp.WinForms
 
         public ChromiumWebBrowser(string address, object requestContext)
         {
-            Address = address;
         }
-
-        public string Address { get; private set; }
 
         public IRequestHandler RequestHandler { get; set; }
 
-        /// <summary>The scripts asked for; there is no page to run them in.</summary>
-        public List<string> ExecutedScripts { get; } = new List<string>();
+        // The scripts asked for; there is no page to run them in.
+        private readonly List<string> scripts = new List<string>();
 
         public void RegisterResourceHandler(string url, Stream stream, string mimeType)
         {
@@ -36,7 +33,7 @@ namespace CefSharp.WinForms
 
         public void ExecuteScriptAsync(string script)
         {
-            ExecutedScripts.Add(script);
+            scripts.Add(script);
         }
 
         /// <summary>One request of the page: the handler runs first, then the registered answer is read.</summary>
