@@ -10,5 +10,8 @@ shift
 dotnet build "$here/example/TerminalHost" -nologo -v q >&2
 mkdir -p "$here/work"
 "$here/install.sh" "$here/work"
+# The terminal's Files folder stands beside its Libraries folder; the window makes it the working
+# folder. Under Mono "<library folder>/..\Files" is one name inside the library's folder.
+ln -sfn "$here/work" "$here/example/TerminalHost/bin/Debug/net48/..\\Files"
 cd "$here/work"
 mono "$here/example/TerminalHost/bin/Debug/net48/TerminalHost.exe" "$history" "$@"

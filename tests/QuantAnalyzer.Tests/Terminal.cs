@@ -32,6 +32,10 @@ namespace QuantAnalyzer.Tests
             Process install = Process.Start(new ProcessStartInfo("bash", "\"" + Path.Combine(repo, "install.sh") + "\" \"" + work + "\"") { UseShellExecute = false });
             install.WaitForExit();
             Assert.Equal(0, install.ExitCode);
+            // The terminal's Files folder beside the library's folder: one name under Mono.
+            Process link = Process.Start(new ProcessStartInfo("ln", "-sfn \"" + work + "\" \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..\\Files") + "\"") { UseShellExecute = false });
+            link.WaitForExit();
+            Assert.Equal(0, link.ExitCode);
             Environment.CurrentDirectory = work;
             return work;
         }

@@ -26,6 +26,7 @@ namespace QuantAnalyzer.Tests
         public void OpensShowsHidesOnCloseAndSavesOnDeinit()
         {
             Start(History);
+            Assert.Equal("", Log());
             QuantAnalyzer.show_GUI();
 
             Assert.True(QuantAnalyzer.main_W.Visible);
