@@ -67,8 +67,9 @@ namespace QuantAnalyzer.Stats {
 		public object createInstance(String className) {
 			try {
 				// Type.GetType finds only types in mscorlib or the calling assembly unless the
-				// name is assembly-qualified. Any failure returns null.
-				return Activator.CreateInstance(Type.GetType(className));
+				// name is assembly-qualified, so the other loaded assemblies are asked next. Any
+				// failure returns null.
+				return Activator.CreateInstance(Type.GetType(className) ?? AppDomain.CurrentDomain.GetAssemblies().Select(x => x.GetType(className)).FirstOrDefault(x => x != null));
 			} catch (Exception) {
 				return null;
 			}
@@ -113,15 +114,17 @@ namespace QuantAnalyzer.Stats {
 		}
 
 		/// <summary>
-		/// Replaces the list without taking synLock, so it can race with getClasses.
+		/// Replaces the list under synLock, so getClasses never sees it half replaced.
 		/// </summary>
 		public void reload() {
-			try {
-				allClasses.Clear();
-				// Unlike the loader, this keeps nested and non-public types too.
-				allClasses = AppDomain.CurrentDomain.GetAssemblies().SelectMany(x => x.GetTypes()).Where(x => !x.IsInterface && !x.IsAbstract).Select(x => x.FullName).ToList();
-			} catch	(Exception e) {
-				throw new Exception("Exc.", e);
+			lock (synLock) {
+				try {
+					allClasses.Clear();
+					// Unlike the loader, this keeps nested and non-public types too.
+					allClasses = AppDomain.CurrentDomain.GetAssemblies().SelectMany(x => x.GetTypes()).Where(x => !x.IsInterface && !x.IsAbstract).Select(x => x.FullName).ToList();
+				} catch	(Exception e) {
+					throw new Exception("Exc.", e);
+				}
 			}
 		}
 

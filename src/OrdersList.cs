@@ -137,8 +137,9 @@ namespace QuantAnalyzer.Stats
          */
         public void replaceWithList(OrdersList orders)
         {
+            List<Order> newList = new List<Order>(orders.list);
             list.Clear();
-            list = orders.list;
+            list = newList;
         }
 
         public OrdersList filter(string resultKey, sbyte direction, sbyte sampleType)

@@ -57,7 +57,7 @@ namespace QuantAnalyzer.Stats
         public ResultsGroup(ResultsGroup orig)
         {
             this.resultName = orig.resultName;
-            this.resultsMap = new ResultsMap(orig);
+            this.resultsMap = new ResultsMap(this);
             this.ordersList = orig.ordersList.cloneOrders2();
             this.specialValues = orig.specialValues;
             this.symbolsMap = orig.symbolsMap.getClone();

@@ -102,7 +102,7 @@ namespace QuantAnalyzer.Stats
             {
                 //check if there's a result that has this symbol name + '*'
                 //remove the '*'
-                resultKey = resultKey.Replace("/*", "");
+                resultKey = resultKey.Replace("*", "");
 
                 //then check if that key exists
                 if (resultKeys.Contains(resultKey))
@@ -158,6 +158,7 @@ namespace QuantAnalyzer.Stats
             }
             resultKeys.Remove(resultKey);
             results.Remove(resultKey);
+            resultSymbols.Remove(resultKey);
 
             if (mainResultKey != null && mainResultKey.Equals(resultKey))
             {

@@ -58,18 +58,17 @@ namespace QuantAnalyzer.Stats
 				// more than one map, the first match wins.
 				if (unknownDoublesMap.ContainsKey(idx))
 				{
-					// Hashtable values are boxed, so this unbox works only if the entry really
-					// holds a double. A boxed int or long in these maps throws
-					// InvalidCastException instead of widening.
+					// Hashtable values are boxed, so each map is unboxed as the type it holds
+					// before it is widened.
 					return (double)unknownDoublesMap[idx];
 				}
 				if (unknownIntsMap.ContainsKey(idx))
 				{
-					return (double)unknownIntsMap[idx];
+					return (int)unknownIntsMap[idx];
 				}
 				if (unknownLongsMap.ContainsKey(idx))
 				{
-					return (double)unknownLongsMap[idx];
+					return (long)unknownLongsMap[idx];
 				}
 
 				return valueIfNotFound;
@@ -250,11 +249,11 @@ namespace QuantAnalyzer.Stats
 				}
 				if (unknownDoublesMap.ContainsKey(idx))
 				{
-					return (int) unknownDoublesMap[idx];
+					return (int) (double) unknownDoublesMap[idx];
 				}
 				if (unknownLongsMap.ContainsKey(idx))
 				{
-					return (int) unknownLongsMap[idx];
+					return (int) (long) unknownLongsMap[idx];
 				}
 
 				return valueIfNotFound;
@@ -294,11 +293,11 @@ namespace QuantAnalyzer.Stats
 				}
 				if (unknownDoublesMap.ContainsKey(idx))
 				{
-					return (long) unknownDoublesMap[idx];
+					return (long) (double) unknownDoublesMap[idx];
 				}
 				if (unknownIntsMap.ContainsKey(idx))
 				{
-					return (long) unknownIntsMap[idx];
+					return (int) unknownIntsMap[idx];
 				}
 
 				return valueIfNotFound;
@@ -355,17 +354,17 @@ namespace QuantAnalyzer.Stats
 			//copy unknown int indices
 			foreach (object key in sourceStats.unknownIntsMap.Keys)
 			{
-				unknownIntsMap.Add(key, sourceStats.unknownIntsMap[key]);
+				unknownIntsMap[key] = sourceStats.unknownIntsMap[key];
 			}
 			//copy unknown double indices
 			foreach (object key in sourceStats.unknownDoublesMap.Keys)
 			{
-				unknownDoublesMap.Add(key, sourceStats.unknownDoublesMap[key]);
+				unknownDoublesMap[key] = sourceStats.unknownDoublesMap[key];
 			}
 			//copy unknown long indices
 			foreach (object key in sourceStats.unknownLongsMap.Keys)
 			{
-				unknownLongsMap.Add(key, sourceStats.unknownLongsMap[key]);
+				unknownLongsMap[key] = sourceStats.unknownLongsMap[key];
 			}
 		}
 	}

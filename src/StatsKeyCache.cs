@@ -38,7 +38,6 @@ namespace QuantAnalyzer.Stats
         /// <summary>
         /// Maps a short-name hash to a long-name hash. getShortKey passes the value on to getKey,
         /// so every value here must also be a key in defaultKeysMap, or the lookup yields null.
-        /// Complexity has no entry here, so its short name resolves to null.
         /// </summary>
         public static Hashtable defaultShortKeysMap = new Hashtable(new Dictionary<int, int>
         {
@@ -53,6 +52,7 @@ namespace QuantAnalyzer.Stats
             { "TtlTrdDs".GetHashCode(), "TotalTradingDays".GetHashCode() },
             { "DgrsFrdm".GetHashCode(), "DegreesOfFreedom".GetHashCode() },
             { "NmbTrds".GetHashCode(), "NumberOfTrades".GetHashCode() },
+            { "Cmplxt".GetHashCode(), "Complexity".GetHashCode() },
             { "MxLss".GetHashCode(), "MaxLoss".GetHashCode() },
             { "ShrpRt".GetHashCode(), "SharpeRatio".GetHashCode() },
             { "Cmmsn".GetHashCode(), "Commission".GetHashCode() },
@@ -292,9 +292,9 @@ namespace QuantAnalyzer.Stats
                     stampedLock.ExitReadLock();
                 }
             }
-            // This waits at most 10 ms as well. The ContainsKey check below is repeated because
-            // another thread may have added the key between the two locks.
-            stampedLock.TryEnterWriteLock(10);
+            // The ContainsKey check below is repeated because another thread may have added the
+            // key between the two locks.
+            stampedLock.EnterWriteLock();
             try
             {
                 if (unknownKeysMap.ContainsKey(hashCode))
@@ -306,8 +306,6 @@ namespace QuantAnalyzer.Stats
             }
             finally
             {
-                // This is checked because the write lock may not have been obtained within the
-                // timeout.
                 if (stampedLock.IsWriteLockHeld)
                 {
                     stampedLock.ExitWriteLock();

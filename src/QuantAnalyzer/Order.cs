@@ -282,6 +282,7 @@ namespace QuantAnalyzer
 			SymboltickSize       = o.SymboltickSize;
 
 			MTimeSpan 				 = o.MTimeSpan;
+			MBalance 				 = o.MBalance;
 
 			MCloseType 				= o.MCloseType;
 

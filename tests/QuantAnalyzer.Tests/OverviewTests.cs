@@ -105,6 +105,63 @@ namespace QuantAnalyzer.Tests
         }
 
         [Fact]
+        public void UnknownStatsReadBackAsAnyTypeAndCopyOverEarlierValues()
+        {
+            SQStats stats = new SQStats();
+            stats.set("OwnInt", 3);
+            stats.set("OwnLong", 4L);
+            stats.set("OwnDouble", 5.5);
+
+            Assert.Equal(3, stats.getDouble("OwnInt"));
+            Assert.Equal(4, stats.getDouble("OwnLong"));
+            Assert.Equal(5, stats.getInt("OwnDouble"));
+            Assert.Equal(4, stats.getInt("OwnLong"));
+            Assert.Equal(5, stats.getLong("OwnDouble"));
+            Assert.Equal(3, stats.getLong("OwnInt"));
+
+            SQStats copy = new SQStats();
+            copy.set("OwnInt", 1);
+            copy.copyValuesFrom(stats);
+            Assert.Equal(3, copy.getInt("OwnInt"));
+        }
+
+        [Fact]
+        public void CopiedAndRemovedResultsKeepToThemselves()
+        {
+            Start(History);
+            ResultsGroup group = new ResultsGroup("copies", new OrdersList("copies", BrowserForm.history_orders));
+            group.createSymbolMapFromOrders();
+            group.addSubresult("EURUSD", new SettingsMap());
+            group.addResultSymbol("EURUSD", "EURUSD");
+
+            Assert.Same(group.subResult("EURUSD"), group.subResult("EURUSD*"));
+            group.removeSubresult("EURUSD", true);
+            group.addSubresult("EURUSD", new SettingsMap());
+            Assert.Empty(group.getSymbolsForResult("EURUSD"));
+
+            ResultsGroup copy = new ResultsGroup(group);
+            group.updated = false;
+            copy.addSubresult("GBPUSD", new SettingsMap());
+            Assert.False(group.updated);
+
+            OrdersList orders = new OrdersList("orders", BrowserForm.history_orders);
+            orders.replaceWithList(orders);
+            Assert.Equal(6, orders.size());
+            OrdersList other = new OrdersList("other");
+            other.replaceWithList(orders);
+            other.clear();
+            Assert.Equal(6, orders.size());
+
+            Assert.Equal(250.5, new Order(new Order { MBalance = 250.5 }).MBalance);
+        }
+
+        [Fact]
+        public void ClassesOfOtherAssembliesAreCreatedByName()
+        {
+            Assert.IsType<Newtonsoft.Json.Linq.JObject>(new CustomClassesLoader("Newtonsoft.Json.Linq").createInstance("Newtonsoft.Json.Linq.JObject"));
+        }
+
+        [Fact]
         public void SqnScoreScalesByTheFractionalTradesPerMonth()
         {
             // 100 trades of 1 R and 3 R: SQN = 2 / 1 * sqrt(100) = 20, and the score
