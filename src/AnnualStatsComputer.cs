@@ -70,11 +70,11 @@ namespace QuantAnalyzer.Stats
             }
 
 
-            // With no losses the factor is capped at 5 when there are more than 10 trades,
-            // otherwise 0; this overrides the earlier zero checks.
+            // With no losses the factor is capped at 5 when there are more than 10 trades and
+            // some profit, otherwise 0.
             if (profitNeg == 0)
             {
-                if (total > 10)
+                if (total > 10 && profitPos > 0)
                 {
                     pf = 5;
                 }

@@ -66,7 +66,7 @@ namespace QuantAnalyzer.Stats.Metrics
                 }
 
                 // For example 30 flagged days out of 120 gives 25.00.
-                return round2(daysInMarket / daysArray.Length * 100);
+                return round2(SQUtils.safeDivide(daysInMarket, daysArray.Length) * 100);
             }
             catch (Exception)
             {

@@ -902,7 +902,7 @@ namespace QuantAnalyzer.Stats.Metrics
             }
 
             if(longPL == shortPL) {
-                return 1;
+                return 100;
             }
 
             double max = 0;
@@ -1140,7 +1140,7 @@ namespace QuantAnalyzer.Stats.Metrics
             }
 
             if(longTrades == shortTrades) {
-                return 1;
+                return 100;
             }
 
             double max = Math.Max(longTrades, shortTrades);

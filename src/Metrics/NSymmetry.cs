@@ -38,9 +38,9 @@ namespace QuantAnalyzer.Stats.Metrics
             // Either side at exactly zero gives 0, which is checked before the equality test.
             if (longPL == 0 || shortPL == 0)
                 return 0;
-            // Equal sides return 1, not 100.
+            // Equal sides return 100.
             if (longPL == shortPL)
-                return 1;
+                return 100;
 
             double maxValue = 0;
             if ((longPL < 0 && shortPL < 0) || (longPL > 0 && shortPL > 0))

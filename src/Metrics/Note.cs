@@ -16,7 +16,7 @@ namespace QuantAnalyzer.Stats.Metrics
         {
             // A missing note is shown as an empty input.
             string note = results.getspecialValues().getString(SpecialValues.Note, "");
-            return "{{inputWidget value='" + note + "'}}";
+            return "{{inputWidget value='" + System.Net.WebUtility.HtmlEncode(note) + "'}}";
         }
 
         /// <summary>

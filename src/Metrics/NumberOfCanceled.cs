@@ -21,8 +21,6 @@ namespace QuantAnalyzer.Stats.Metrics
                 if ((order.isPendingOrder()) && (order.PL == 0.0))
                     nrTrades++;
             }
-            nrTrades = 0;
-            // The returned value is 0.
             return nrTrades;
         }
     }

@@ -29,9 +29,9 @@ namespace QuantAnalyzer.Stats.Metrics {
         }
 
         private double calculateProbabilityFromZ(double zScore){
-            // Beyond six standard deviations the tail area is treated as zero, so large positive Z
-            // values give 0 percent.
-            if (Math.Abs(zScore) > 6) {
+            // Beyond six standard deviations above zero the tail area is treated as zero, so large
+            // positive Z values give 0 percent.
+            if (zScore > 6) {
                 return 0;
             }
             

@@ -105,6 +105,26 @@ namespace QuantAnalyzer.Tests
         }
 
         [Fact]
+        public void MetricColumnsCountCanceledOrdersScaleSymmetryAndKeepTheLowTail()
+        {
+            OrdersList orders = new OrdersList("columns");
+            orders.add(new Order { OrderType = OrderTypes.OP_BUYLIMIT, PL = 0 });
+            orders.add(new Order { OrderType = OrderTypes.OP_BUY, PL = 10 });
+            SQStats stats = new SQStats();
+            stats.set("ZScore", -8.0);
+            SQStats sides = new SQStats();
+            sides.set("NetProfit", 500.0);
+            sides.set("NumberOfTrades", 4);
+            StatsTypeCombination both = new StatsTypeCombination(0, 10, 127);
+
+            Assert.Equal(1, new NumberOfCanceled().compute(stats, both, orders, new SettingsMap(), null, null));
+            Assert.Equal(100, new ZProbability().compute(stats, both, orders, new SettingsMap(), null, null));
+            Assert.Equal(100, new NSymmetry().compute(stats, both, orders, new SettingsMap(), sides, sides));
+            Assert.Equal(100, new Symmetry().compute(stats, both, orders, new SettingsMap(), sides, sides));
+            Assert.Equal(100, new TradesSymmetry().compute(stats, both, orders, new SettingsMap(), sides, sides));
+        }
+
+        [Fact]
         public void UnknownStatsReadBackAsAnyTypeAndCopyOverEarlierValues()
         {
             SQStats stats = new SQStats();
