@@ -33,8 +33,7 @@ namespace QuantAnalyzer.Stats
         /// <summary>
         /// Writes a list of option properties without outer braces, so the caller must wrap it. The
         /// commas appended directly to the builder separate properties that the writer itself does
-        /// not separate. The title object gets "display" when title is set and "text" when it is
-        /// null.
+        /// not separate. The title object gets "display" and, when title is set, its "text".
         /// </summary>
         public String getOptions()
         {
@@ -57,11 +56,13 @@ namespace QuantAnalyzer.Stats
                     {
                         jsonWriter.WritePropertyName("display");
                         jsonWriter.WriteValue(this.title != null);
+                        jsonWriter.WritePropertyName("text");
+                        jsonWriter.WriteValue(this.title);
                     }
                     else
                     {
-                        jsonWriter.WritePropertyName("text");
-                        jsonWriter.WriteValue(this.title);
+                        jsonWriter.WritePropertyName("display");
+                        jsonWriter.WriteValue(false);
                     }
                 }
                 jsonWriter.WriteEndObject();

@@ -6,10 +6,6 @@ namespace QuantAnalyzer.Stats
     /// <summary>A data set defined with x have to only increase but can stagnate.</summary>
     public abstract class AbstractSeries : ArrayList
     {
-        /// <summary>
-        /// Add checks the count of this list, not the count of the base ArrayList that Add fills,
-        /// so the capacity trim depends on what else writes to it.
-        /// </summary>
         public ArrayList values = new ArrayList();
         public string name;
         public string color;
@@ -42,10 +38,11 @@ namespace QuantAnalyzer.Stats
         }
 
         /// <summary>
-        /// Only the values list is cleared; items added through Add stay in the base list.
+        /// Clears the values list and the items added through Add.
         /// </summary>
         public void clear() {
             values.Clear();
+            base.Clear();
         }
 
         /// <summary>
@@ -54,10 +51,8 @@ namespace QuantAnalyzer.Stats
         /// </summary>
         public new bool Add(object e) {
             base.Add(e);
-            if (capacity > 0 && values.Count > capacity) {
-                // Remove(0) removes the first element that equals the object 0, not the item at
-                // index 0.
-                Remove(0);
+            if (capacity > 0 && Count > capacity) {
+                RemoveAt(0);
             }
             return true;
         }

@@ -239,13 +239,12 @@ namespace QuantAnalyzer.Stats
 		}
 
 		/// <summary>
-		/// Returns the lowest daily equity from the open day through the close. The result is
-		/// double.MaxValue only if the stored values are MaxValue, because the start value is 0
-		/// when no day matches.
+		/// Returns the lowest daily equity from the open day through the close, or
+		/// double.MaxValue when no day matches.
 		/// </summary>
 		private double getWorstEquity(long openTime, long closeTime, Hashtable map)
 		{
-			double worstEquity = 0;
+			double worstEquity = double.MaxValue;
 
 			bool first = true;
 

@@ -63,13 +63,14 @@ namespace QuantAnalyzer.Stats {
 	class CorrelationLib {
 
 		/// <summary>
-		/// Returns the union of both lists' spans: the earliest open and the latest close.
+		/// Returns the union of both lists' spans: the earliest open and the latest close. An
+		/// empty list's -1 is no open.
 		/// </summary>
 		public static TimePeriod getPeriod(OrdersList orderList1, OrdersList orderList2) {
 			TimePeriod period1 = getPeriod(orderList1);
 			TimePeriod period2 = getPeriod(orderList2);
 			long smaller;
-			if (period1.from < period2.from) {
+			if (period1.from != -1 && (period2.from == -1 || period1.from < period2.from)) {
 				smaller = period1.from;
 			} else{
 				smaller = period2.from;

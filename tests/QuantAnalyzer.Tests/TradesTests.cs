@@ -1,5 +1,6 @@
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using QuantAnalyzer.Stats;
 using Xunit;
 
 namespace QuantAnalyzer.Tests
@@ -105,6 +106,24 @@ namespace QuantAnalyzer.Tests
 
             Assert.Equal("Profit=2 Loss=1", Bars(charts[0]));
             Assert.Equal("Profit=0 Loss=2", Bars(charts[1]));
+        }
+
+        [Fact]
+        public void ChartsWriteTheirTitleAndSeriesKeepToTheirCapacity()
+        {
+            PieChart pie = new PieChart { title = "Long trades" };
+            pie.addValue("Profit", 2, ChartsConst.COLOR_GREEN);
+            var title = JObject.Parse("{" + pie.toJSON() + "}")["options"]["title"];
+            Assert.True((bool)title["display"]);
+            Assert.Equal("Long trades", (string)title["text"]);
+
+            TimeSeries series = new TimeSeries("points", 2);
+            series.Add(1);
+            series.Add(2);
+            series.Add(3);
+            Assert.Equal(new object[] { 2, 3 }, series.Cast<object>());
+            series.clear();
+            Assert.Empty(series);
         }
 
         [Fact]
