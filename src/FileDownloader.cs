@@ -64,8 +64,9 @@ namespace QuantAnalyzer.Stats
             catch (Exception e)
             {
                 string[] strArray = { e.Source.ToString(), e.Message.ToString(), e.StackTrace.ToString() };
-                // Any failure overwrites the log file with source, message and stack trace; if the
-                // Logs directory is missing, this write throws out of the method.
+                // Any failure overwrites the log file with source, message and stack trace; a
+                // missing Logs directory is created first.
+                new FileInfo(@"C:\MTQuantAnalyzer\Logs\error.log").Directory.Create();
                 System.IO.File.WriteAllLines(@"C:\MTQuantAnalyzer\Logs\error.log", strArray);
 
                 return false;

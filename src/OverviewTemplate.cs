@@ -106,8 +106,8 @@ namespace QuantAnalyzer.Stats
                 case PlTypes.Percent:
                     // The percent type is shown with a percent sign.
                     return valueStr + " %";
-                case PlTypes.Ticks:
-                    return valueStr + " ticks";
+                case PlTypes.Pips:
+                    return valueStr + " pips";
                 case 0:
                     return valueStr;
                 default:

@@ -140,9 +140,9 @@ namespace QuantAnalyzer.Stats.Overview
 			{
 				try
 				{
-					// Stats are fetched per PL type: 10 for the main figures, 30 for the pips
-					// figure and 20 for the percentage figures.
-					big = r.stats(combination.getDirection(), (sbyte)10, combination.getSampleType());
+					// Stats are fetched per PL type: the combination's own for the main figures,
+					// 30 for the pips figure and 20 for the percentage figures.
+					big = r.stats(combination.getDirection(), combination.getPLType(), combination.getSampleType());
 					s1 = r.stats(combination.getDirection(), (sbyte)30, combination.getSampleType());
 					s2 = r.stats(combination.getDirection(), (sbyte)20, combination.getSampleType());
 				}
@@ -181,7 +181,7 @@ namespace QuantAnalyzer.Stats.Overview
 
 		replace("Small2", "YEARLY AVG PROFIT", big == null ? NA : d2WithPlType(big.getDouble("AvgProfitPerYear"), combination.getPLType()), big == null ? null : big.getDouble("AvgProfitPerYear") > 0 ? "positiveNum" : "negativeNum");
 		replace("Small3", "YEARLY AVG % RETURN", s2 == null ? NA : d2WithPlType(s2.getDouble("AvgProfitPerYear"), 20), s2 == null ? null : s2.getDouble("AvgProfitPerYear") > 0 ? "positiveNum" : "negativeNum");
-		replace("Small4", "CAGR", big == null ? NA : d2WithPlType(big.getDouble("CAGR"), 20), big == null ? null : s2.getDouble("CAGR") > 0 ? "positiveNum" : "negativeNum");
+		replace("Small4", "CAGR", big == null ? NA : d2WithPlType(big.getDouble("CAGR"), 20), big == null ? null : big.getDouble("CAGR") > 0 ? "positiveNum" : "negativeNum");
 
 		//left stats
 		replace("1_1", "# OF TRADES", big == null ? NA : big.getInt("NumberOfTrades").ToString());

@@ -305,7 +305,7 @@ namespace QuantAnalyzer
 
                 using (var wb = new WebClient())
                 {
-                    xml = wb.DownloadString(QuantAnalyzer.ServerUrl("http://updates.example/ninstall/mtqa/update_info.xml"));
+                    xml = wb.DownloadString(QuantAnalyzer.ServerUrl("https://updates.example/ninstall/mtqa/update_info.xml"));
                 }
 
                 var nodes = ParseXmlData(xml);
@@ -326,6 +326,7 @@ namespace QuantAnalyzer
             catch (Exception ex)
             {
                 string[] str = { ex.Source.ToString(), ex.Message.ToString(), ex.StackTrace.ToString() };
+                new FileInfo(@"C:\MTQuantAnalyzer\Logs\error.log").Directory.Create();
                 File.WriteAllLines(@"C:\MTQuantAnalyzer\Logs\error.log", str);
                 infoUpdateForm.Visible = false;
                 return false;
@@ -424,6 +425,10 @@ namespace QuantAnalyzer
 
                         if (hacked)
                         {
+                            user_data = new Dictionary<string, Dictionary<string, Tuple<int, int>>>()
+                            {
+                                { DateTime.Now.ToString("dd.MM.yyyy"), new Dictionary<string, Tuple<int, int>>() }
+                            };
                             File.Delete(@"C:\MTQuantAnalyzer\Resources\MTANALYZER\data\data.bin");
                             File.WriteAllBytes(@"C:\MTQuantAnalyzer\Resources\MTANALYZER\data\data.bin", QuantAnalyzer.ToCharArray(FileProtector.Encrypt(JsonConvert.SerializeObject(user_data, Newtonsoft.Json.Formatting.None))));
                         }
@@ -510,7 +515,7 @@ namespace QuantAnalyzer
                 jsonWriter.WritePropertyName("banners");
                 jsonWriter.WriteStartObject();
                 jsonWriter.WritePropertyName("interval");
-                jsonWriter.WriteValue(Convert.ToInt32((Convert.ToDouble(nodes["topBannersInMinutes"]) * 60000)));
+                jsonWriter.WriteValue(Convert.ToInt32((Convert.ToDouble(nodes["topBannersInMinutes"], System.Globalization.CultureInfo.InvariantCulture) * 60000)));
                 jsonWriter.WritePropertyName("items");
                 jsonWriter.WriteStartArray();
                 foreach (var item in nodes.Keys.Where(x => x.StartsWith("id")).ToList())

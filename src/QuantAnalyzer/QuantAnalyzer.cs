@@ -142,9 +142,9 @@ namespace QuantAnalyzer
 			try
 			{
 				AppDomain currentDomain = AppDomain.CurrentDomain;
-				// Adds the handler on every call, so repeated init calls register it more than
-				// once. It must be in place before BrowserForm is built, because that type is what
-				// pulls in CefSharp.
+				// Removed first, so repeated init calls register it once. It must be in place
+				// before BrowserForm is built, because that type is what pulls in CefSharp.
+				currentDomain.AssemblyResolve -= new ResolveEventHandler(currentDomain_AssemblyResolve);
 				currentDomain.AssemblyResolve += new ResolveEventHandler(currentDomain_AssemblyResolve);
 
 				// Reuses a live window and only refreshes its title, currency and stats on later
@@ -431,9 +431,9 @@ namespace QuantAnalyzer
 		public static Stream ToStream(this string str)
 		{
 			MemoryStream stream = new MemoryStream();
-			// The buffer size is the UTF-8 byte count, while the stream itself is written as
-			// UTF-16. The writer leaves the stream open so it can be rewound and returned.
-			StreamWriter writer = new StreamWriter(stream, System.Text.Encoding.Unicode, ToCharArray(str).Length, true);
+			// The buffer size is the UTF-8 byte count, at least 1, while the stream itself is
+			// written as UTF-16. The writer leaves the stream open so it can be rewound and returned.
+			StreamWriter writer = new StreamWriter(stream, System.Text.Encoding.Unicode, Math.Max(ToCharArray(str).Length, 1), true);
 			writer.Write(str);
 			writer.Flush();
 			stream.Seek(0, System.IO.SeekOrigin.Begin);
@@ -461,7 +461,7 @@ namespace QuantAnalyzer
 
 			foreach (string s in strs)
 			{
-				var res = s.Split('=');
+				var res = s.Split(new[] { '=' }, 2);
 				dict.Add(res[0], res[1]);
 			}
 			return dict;

@@ -45,6 +45,7 @@ namespace QuantAnalyzer.Tests
             var cells = Cells(html);
 
             Assert.Equal("1260.5 $", cells["TOTAL PROFIT"]);
+            Assert.Equal("-20000 pips", cells["PROFIT IN PIPS"]);
             Assert.Equal("630.25 $", cells["YEARLY AVG PROFIT"]);
             Assert.Equal("6.3 %", cells["YEARLY AVG % RETURN"]);
             Assert.Equal("6", cells["# OF TRADES"]);
@@ -102,6 +103,31 @@ namespace QuantAnalyzer.Tests
             Assert.Equal("800 $", longs["TOTAL PROFIT"]);
             Assert.Equal("0", longs["SHARPE RATIO"]);
             Assert.Equal("0", longs["STR QUALITY NUMBER"]);
+        }
+
+        [Fact]
+        public void OverviewInPercentReadsThePercentStats()
+        {
+            // The group the overview request builds, drawn in percent.
+            Start(History);
+            ResultsGroup group = new ResultsGroup("percent", new OrdersList("percent", BrowserForm.history_orders));
+            group.createSymbolMapFromOrders();
+            SettingsMap settings = new SettingsMap();
+            settings.set("MoneyManagement.InitialCapital", 10000.0);
+            settings.set("AddCommissionSwapToPL", true);
+            group.setSettings(settings);
+            group.addSubresult("Portfolio", settings, null);
+            foreach (string symbol in group.symbols().list())
+            {
+                group.addResultSymbol("Portfolio", symbol);
+            }
+            group.computeAllStats();
+
+            var cells = Cells(OverviewTemplates.getInstance().findClassByName("QuantAnalyzer.Stats.Overview.SQDefault")
+                .drawValues(group, "Portfolio", new StatsTypeCombination(0, 20, 127)));
+
+            Assert.Equal("12.6 %", cells["TOTAL PROFIT"]);
+            Assert.Equal("1260.5 $", cells["PROFIT IN MONEY"]);
         }
 
         [Fact]

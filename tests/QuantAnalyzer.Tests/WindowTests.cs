@@ -81,6 +81,7 @@ namespace QuantAnalyzer.Tests
             {
                 Assert.Equal(File.ReadAllText(Path.Combine(responses, answer[1] + ".json")), Program.Request(answer[0]));
             }
+            Assert.Equal("", new StreamReader("".ToStream()).ReadToEnd());
         }
 
         [Fact]
