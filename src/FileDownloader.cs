@@ -64,9 +64,8 @@ namespace QuantAnalyzer.Stats
             catch (Exception e)
             {
                 string[] strArray = { e.Source.ToString(), e.Message.ToString(), e.StackTrace.ToString() };
-                // Any failure overwrites the log file with source, message and stack trace; a
-                // missing Logs directory is created first.
-                new FileInfo(@"C:\MTQuantAnalyzer\Logs\error.log").Directory.Create();
+                // Any failure overwrites the log file with source, message and stack trace, in
+                // the Logs directory the window makes at its start.
                 System.IO.File.WriteAllLines(@"C:\MTQuantAnalyzer\Logs\error.log", strArray);
 
                 return false;

@@ -220,6 +220,8 @@ namespace QuantAnalyzer
         # region QAComunication
         public BrowserForm(string tpath)
         {
+            // The update check and the downloads below log their failures into the Logs folder.
+            new FileInfo(@"C:\MTQuantAnalyzer\Logs\error.log").Directory.Create();
             bool mustUpdate = update_available();
 
             if (mustUpdate)
@@ -326,7 +328,6 @@ namespace QuantAnalyzer
             catch (Exception ex)
             {
                 string[] str = { ex.Source.ToString(), ex.Message.ToString(), ex.StackTrace.ToString() };
-                new FileInfo(@"C:\MTQuantAnalyzer\Logs\error.log").Directory.Create();
                 File.WriteAllLines(@"C:\MTQuantAnalyzer\Logs\error.log", str);
                 infoUpdateForm.Visible = false;
                 return false;
