@@ -16,7 +16,7 @@ namespace QuantAnalyzer.Stats {
 				return new double[0];
 			}
 			Order order = orderList.get(0);
-			long firstTradeDateL = SQTime.getDateInMs(order.OpenTime);
+			long firstTradeDateL = SQTime.getDateInSeconds(order.OpenTime);
 			long currentTime = firstTradeDateL;
 			double[] equity = new double[computeArraySize(orderList)];
 			double currentEquity = 0;
@@ -27,7 +27,7 @@ namespace QuantAnalyzer.Stats {
 				order = orderList.get(i);
 				if (order.isFilledOrder()) {
 					currentEquity += order.getPLByType(resultPLType);
-					time = SQTime.getDateInMs(order.OpenTime);
+					time = SQTime.getDateInSeconds(order.OpenTime);
 					// Orders on the same day overwrite one slot, so the day keeps its last
 					// cumulative equity.
 					if (time == currentTime) {

@@ -128,7 +128,7 @@ namespace QuantAnalyzer.Stats
 			{
 				Order order = orders.get(i);
 				profitSum += order.PL;
-				long date = SQTime.getDateInMs(order.CloseTime);
+				long date = SQTime.getDateInSeconds(order.CloseTime);
 
 				if (!valuesMAE.ContainsKey(date))
 				{
@@ -143,7 +143,7 @@ namespace QuantAnalyzer.Stats
 
 			// Days without trades repeat the previous point, and days before the first trade plot
 			// 0. The loop runs at least once, even if msTo is before msFrom.
-			long dateX = SQTime.getDateInMs(msFrom);
+			long dateX = SQTime.getDateInSeconds(msFrom);
 			double profitLast = 0;
 
 			do
@@ -248,7 +248,7 @@ namespace QuantAnalyzer.Stats
 
 			bool first = true;
 
-			long date = SQTime.getDateInMs(openTime);
+			long date = SQTime.getDateInSeconds(openTime);
 
 			do
 			{
@@ -269,7 +269,7 @@ namespace QuantAnalyzer.Stats
 
 		private void dailyEquityByTime(MainChartDataset dataset, Hashtable map)
 		{
-			long dateX = SQTime.getDateInMs(msFrom);
+			long dateX = SQTime.getDateInSeconds(msFrom);
 			// min carries the last real equity forward over days stored as double.MaxValue.
 			double min = double.MaxValue;
 

@@ -102,15 +102,15 @@ namespace QuantAnalyzer.Stats
             List<Tuple<long, double>> transactions = new List<Tuple<long, double>>();
             // The start day is seeded with the capital so that later empty days always have a
             // value to repeat.
-            transactions.Add(new Tuple<long, double>(SQTime.getDateInMs(msFrom), initial_capital));
+            transactions.Add(new Tuple<long, double>(SQTime.getDateInSeconds(msFrom), initial_capital));
             for (int i = 1; i < orders.size() + 1; i++)
             {
                 Order order = orders.get(i - 1);
                 equity += (Math.Round(Math.Round(order.PL, 2) + Math.Round(order.CommSwap, 2) + Math.Round(order.Commision, 2), 2));
-                long t = SQTime.getDateInMs(order.CloseTime);
+                long t = SQTime.getDateInSeconds(order.CloseTime);
                 transactions.Add(new Tuple<long, double>(t, equity));
             }
-            long time = SQTime.getDateInMs(msFrom);
+            long time = SQTime.getDateInSeconds(msFrom);
 
             while (time < msTo)
             {
@@ -152,7 +152,7 @@ namespace QuantAnalyzer.Stats
             {
                 MainChartDataset chartDataset = new MainChartDataset(2);
 
-                long time = SQTime.getDateInMs(orders.get(0).CloseTime);
+                long time = SQTime.getDateInSeconds(orders.get(0).CloseTime);
                 double pl = (Math.Round(Math.Round(orders.get(0).PL, 2) + Math.Round(orders.get(0).CommSwap, 2) + Math.Round(orders.get(0).Commision, 2), 2));
 
                 chartDataset.addValue(time, pl);
@@ -168,10 +168,10 @@ namespace QuantAnalyzer.Stats
             {
                 Order order = orders.get(i);
                 equity += (Math.Round(Math.Round(order.PL, 2) + Math.Round(order.CommSwap, 2) + Math.Round(order.Commision, 2), 2));
-                long t = SQTime.getDateInMs(order.CloseTime);
+                long t = SQTime.getDateInSeconds(order.CloseTime);
                 transactions.Add(new Tuple<long, double>(t, equity));
             }
-            long time1 = SQTime.getDateInMs(msFrom);
+            long time1 = SQTime.getDateInSeconds(msFrom);
             int a = 0;
             do
             {
@@ -206,7 +206,7 @@ namespace QuantAnalyzer.Stats
         public static int getDaysBetween(long msFrom, long msTo)
         {
             int i = 0;
-            long date = SQTime.getDateInMs(msFrom);
+            long date = SQTime.getDateInSeconds(msFrom);
             do
             {
                 i++;
@@ -329,7 +329,7 @@ namespace QuantAnalyzer.Stats
             {
                 return result;
             }
-            if (SQTime.getDateInMs(orders.get(0).OpenTime) == SQTime.getDateInMs(orders.get(0).CloseTime))
+            if (SQTime.getDateInSeconds(orders.get(0).OpenTime) == SQTime.getDateInSeconds(orders.get(0).CloseTime))
             {
                 result[0] = SQTime.addDays(orders.get(0).OpenTime, -1);
             }

@@ -25,7 +25,7 @@ namespace QuantAnalyzer.Stats
                 {
                     Order order = orders.get(i);
                     volume = order.Size;
-                    xValue = SQTime.getDateInMs(order.CloseTime);
+                    xValue = SQTime.getDateInSeconds(order.CloseTime);
                     // On the time axis, sizes of orders closing on the same day are added into one
                     // bar.
                     if (xyVolumeValues.ContainsKey(xValue))

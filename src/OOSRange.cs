@@ -39,7 +39,7 @@ namespace QuantAnalyzer.Stats
 
 		private long stringToTime(string date)
 		{
-			return SQTime.parseToMilis(date, "dd.MM.yyyy");
+			return SQTime.parseToSeconds(date, "dd.MM.yyyy");
 		}
 
 		public string toString()

@@ -70,7 +70,7 @@ namespace QuantAnalyzer.Stats
 		{
 			if (xaxis.Equals("time"))
 			{
-				return SQTime.getDateInMs(closeTime);
+				return SQTime.getDateInSeconds(closeTime);
 			}
 			else
 			{

@@ -67,7 +67,7 @@ namespace TerminalHost
 
         static long time(string s)
         {
-            return s == "0" ? 0 : QuantAnalyzer.SQTime.parseToMilis(s, TimeFormat);
+            return s == "0" ? 0 : QuantAnalyzer.SQTime.parseToSeconds(s, TimeFormat);
         }
 
         static double number(string s)

@@ -344,7 +344,7 @@ namespace QuantAnalyzer
            
             try
             {
-                string date = SQTime.parseToMilis(user_data.Keys.Last(), "dd.MM.yyyy").ToString();
+                string date = SQTime.parseToSeconds(user_data.Keys.Last(), "dd.MM.yyyy").ToString();
                 string body = "[";
 
                 foreach (var item in user_data[user_data.Keys.Last()])

@@ -9,8 +9,7 @@ namespace QuantAnalyzer
 {
 	/// <summary>
 	/// Helpers that treat a long as whole seconds since 1970-01-01 with DateTimeKind.Unspecified,
-	/// so no time-zone shift is applied anywhere; despite the "Ms" and "Milis" names, results are
-	/// seconds unless noted.
+	/// so no time-zone shift is applied anywhere; results are seconds unless noted.
 	/// </summary>
 	public class SQTime
 	{
@@ -33,8 +32,8 @@ namespace QuantAnalyzer
 		/// </summary>
 		public static long parseTime(string strDate, string sformat) {
 		    try {
-		        return parseToMilis(strDate, sformat);
-		    } catch (Exception e) {
+		        return parseToSeconds(strDate, sformat);
+		    } catch (Exception) {
 		        return Convert.ToInt64(strDate);
 		    }
 		}
@@ -133,7 +132,7 @@ namespace QuantAnalyzer
 		/// Truncates to midnight of the same day and returns seconds; 86399 (1970-01-01 23:59:59)
 		/// gives 0.
 		/// </summary>
-		public static long getDateInMs(long datetime) {
+		public static long getDateInSeconds(long datetime) {
 
 			var dt1970base = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Unspecified);
 			var dt = new DateTime(dt1970base.Ticks + datetime * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
@@ -144,7 +143,7 @@ namespace QuantAnalyzer
 		}
 		
 		/// <summary>
-		/// Unlike getDateInMs, this returns milliseconds since 1970 for January 1 of the year, so
+		/// Unlike getDateInSeconds, this returns milliseconds since 1970 for January 1 of the year, so
 		/// mixing it with second-based values is off by a factor of 1000.
 		/// </summary>
 		public static long getYearInMs(long datetime) {
@@ -169,7 +168,7 @@ namespace QuantAnalyzer
 		/// Parsing uses the invariant culture so month names and separators do not depend on the
 		/// machine locale; throws FormatException on mismatch, which parseTime relies on.
 		/// </summary>
-		public static long parseToMilis(String strDateTime, String pattern) {
+		public static long parseToSeconds(String strDateTime, String pattern) {
 			return (DateTime.ParseExact(strDateTime, pattern, CultureInfo.InvariantCulture).Subtract(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Unspecified)).Ticks / TimeSpan.TicksPerSecond);
 		}
 		
@@ -376,25 +375,25 @@ namespace QuantAnalyzer
 		}
 		
 		/**
-		 * Just difference! it doesnt matter if msFrom is bigger/smaller then msTo.
+		 * Just difference! it doesnt matter if timeFrom is bigger/smaller then timeTo.
 		 */
-		public static TimeSpan getTimeSpanBetween(long msFrom, long msTo) {
+		public static TimeSpan getTimeSpanBetween(long timeFrom, long timeTo) {
 
 			// Argument order does not matter; equal inputs return TimeSpan.MaxValue, not zero,
 			// which toDifferenceViewString then shows as "0s".
-			if (msFrom > msTo)
+			if (timeFrom > timeTo)
 			{
 				DateTime dt1970base = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Unspecified);
-				DateTime dtFrom = new DateTime(dt1970base.Ticks + msFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
-				DateTime dtTo = new DateTime(dt1970base.Ticks + msTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtFrom = new DateTime(dt1970base.Ticks + timeFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtTo = new DateTime(dt1970base.Ticks + timeTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
 
 				return dtFrom.Subtract(dtTo);
 			}
-			else if (msTo > msFrom)
+			else if (timeTo > timeFrom)
 			{
 				DateTime dt1970base = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Unspecified);
-				DateTime dtFrom = new DateTime(dt1970base.Ticks + msFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
-				DateTime dtTo = new DateTime(dt1970base.Ticks + msTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtFrom = new DateTime(dt1970base.Ticks + timeFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtTo = new DateTime(dt1970base.Ticks + timeTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
 
 				return dtTo.Subtract(dtFrom);
 			}
@@ -410,20 +409,20 @@ namespace QuantAnalyzer
 		/// Counts the whole days between the two instants: ten days apart give 10, instants less
 		/// than a day apart give 0.
 		/// </summary>
-		public static int getDaysBetween(long msFrom, long msTo) {
-			if (msFrom > msTo)
+		public static int getDaysBetween(long timeFrom, long timeTo) {
+			if (timeFrom > timeTo)
 			{
 				DateTime dt1970base = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Unspecified);
-				DateTime dtFrom = new DateTime(dt1970base.Ticks + msFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
-				DateTime dtTo = new DateTime(dt1970base.Ticks + msTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtFrom = new DateTime(dt1970base.Ticks + timeFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtTo = new DateTime(dt1970base.Ticks + timeTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
 
 				return (int)dtFrom.Subtract(dtTo).TotalDays; 
 			}
-			else if (msTo > msFrom)
+			else if (timeTo > timeFrom)
 			{
 				DateTime dt1970base = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Unspecified);
-				DateTime dtFrom = new DateTime(dt1970base.Ticks + msFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
-				DateTime dtTo = new DateTime(dt1970base.Ticks + msTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtFrom = new DateTime(dt1970base.Ticks + timeFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtTo = new DateTime(dt1970base.Ticks + timeTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
 
 				return (int)dtTo.Subtract(dtFrom).TotalDays;
 			}
@@ -435,20 +434,20 @@ namespace QuantAnalyzer
 		/// A month counts only once the day of month is reached; Jan 31 to Feb 28 gives 0, Jan 15
 		/// to Feb 15 gives 1.
 		/// </summary>
-		public static int getMonthsBetween(long msFrom, long msTo) {
-			if (msFrom > msTo)
+		public static int getMonthsBetween(long timeFrom, long timeTo) {
+			if (timeFrom > timeTo)
 			{
 				DateTime dt1970base = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Unspecified);
-				DateTime dtFrom = new DateTime(dt1970base.Ticks + msFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
-				DateTime dtTo = new DateTime(dt1970base.Ticks + msTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtFrom = new DateTime(dt1970base.Ticks + timeFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtTo = new DateTime(dt1970base.Ticks + timeTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
 
 				return (dtFrom.Year - dtTo.Year) * 12 + (dtFrom.Month - dtTo.Month) + (dtFrom.Day >= dtTo.Day ? 0 : -1);
 			}
-			else if (msTo > msFrom)
+			else if (timeTo > timeFrom)
 			{
 				DateTime dt1970base = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Unspecified);
-				DateTime dtFrom = new DateTime(dt1970base.Ticks + msFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
-				DateTime dtTo = new DateTime(dt1970base.Ticks + msTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtFrom = new DateTime(dt1970base.Ticks + timeFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtTo = new DateTime(dt1970base.Ticks + timeTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
 
 				return (dtTo.Year - dtFrom.Year) * 12 + (dtTo.Month - dtFrom.Month) + (dtTo.Day >= dtFrom.Day ? 0 : -1);
 			}
@@ -459,22 +458,22 @@ namespace QuantAnalyzer
 		/// <summary>
 		/// Compares calendar years only, so Dec 31 to Jan 1 of the next year gives 1.
 		/// </summary>
-		public static int getYearsBetween(long msFrom, long msTo) {
+		public static int getYearsBetween(long timeFrom, long timeTo) {
 			
-			if (msFrom > msTo)
+			if (timeFrom > timeTo)
 			{
 				DateTime dt1970base = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Unspecified);
-				DateTime dtFrom = new DateTime(dt1970base.Ticks + msFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
-				DateTime dtTo = new DateTime(dt1970base.Ticks + msTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtFrom = new DateTime(dt1970base.Ticks + timeFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtTo = new DateTime(dt1970base.Ticks + timeTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
 
 				return dtFrom.Year - dtTo.Year;
 			}
-			else if (msTo > msFrom)
+			else if (timeTo > timeFrom)
 				
 			{
 				DateTime dt1970base = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Unspecified);
-				DateTime dtFrom = new DateTime(dt1970base.Ticks + msFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
-				DateTime dtTo = new DateTime(dt1970base.Ticks + msTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtFrom = new DateTime(dt1970base.Ticks + timeFrom * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
+				DateTime dtTo = new DateTime(dt1970base.Ticks + timeTo * TimeSpan.TicksPerSecond, DateTimeKind.Unspecified);
 				
 				return dtTo.Year - dtFrom.Year;
 			}

@@ -59,7 +59,7 @@ namespace QuantAnalyzer.Tests
 
             Start(Deposit);
 
-            Assert.Equal(SQTime.parseToMilis(day, "dd.MM.yyyy") + "\t[{\"id\":7,\"views\":3,\"clicks\":1}]\n",
+            Assert.Equal(SQTime.parseToSeconds(day, "dd.MM.yyyy") + "\t[{\"id\":7,\"views\":3,\"clicks\":1}]\n",
                 File.ReadAllText(Path.Combine(folder, VendorServer.Server.UploadFile)));
             Assert.Empty(BrowserForm.user_data[DateTime.Now.ToString("dd.MM.yyyy")]);
             Assert.Single(BrowserForm.user_data);
