@@ -104,12 +104,12 @@ namespace QuantAnalyzer
 		
 		public bool isCanceledOrder()
 		{
-			// CloseType 4 counts as cancelled only when the order never filled; 6, 8 and 9 always
-			// count.
-			if( CloseType == 6 ||
-				CloseType == 8 ||
-				CloseType == 9 ||
-				CloseType == 4 && !isFilledOrder() ) return true;
+			// EndTest counts as cancelled only when the order never filled; Expired, Deleted and
+			// Replaced always count.
+			if( CloseType == OrderCloseTypes.Expired ||
+				CloseType == OrderCloseTypes.Deleted ||
+				CloseType == OrderCloseTypes.Replaced ||
+				CloseType == OrderCloseTypes.EndTest && !isFilledOrder() ) return true;
 			return false;
 		}
 		
@@ -119,15 +119,13 @@ namespace QuantAnalyzer
 		}
 		
 		/// <summary>
-		/// 30 means pips and 20 means percent; any other code falls back to money PL.
+		/// Any code other than pips and percent falls back to money PL.
 		/// </summary>
 		public double getPLByType( sbyte plType )
 		{
-			// Pips
-			if( plType == 30 ) return PipsPL;
+			if( plType == PlTypes.Pips ) return PipsPL;
 			
-			// Percent
-			if( plType == 20 ) return PctPL;
+			if( plType == PlTypes.Percent ) return PctPL;
 			
 			// Money
 			return PL;
@@ -135,23 +133,21 @@ namespace QuantAnalyzer
 		
 		public double getDDByType( sbyte plType)
 		{
-			// Pips
-			if( plType == 30 ) return PipsDD;
+			if( plType == PlTypes.Pips ) return PipsDD;
 			
-			// Percent
-			if( plType == 20 ) return PctDD;
+			if( plType == PlTypes.Percent ) return PctDD;
 			
 			// Money
 			return DD;
 		}
 
 		/// <summary>
-		/// 1 means open time; any other value means close time.
+		/// Any value other than open time means close time.
 		/// </summary>
 		public long getTimeByPeriodType( sbyte tradePeriod )
 		{
 			// We have open time trade period, so return opentime
-			if( tradePeriod == 1 ) return OpenTime;
+			if( tradePeriod == TradingPeriodTypes.OpenTime ) return OpenTime;
 			
 			// Closetime
 			return CloseTime;
