@@ -750,36 +750,36 @@ namespace QuantAnalyzer
         public  static List<Order> getLongOrdersOnly(List<Order> list)
         {
             return new List<Order>(list
-                .Where(x => list.Any(xp => OrderTypes.isLongOrderMQL4(x.OrderType)))
+                .Where(x => OrderTypes.isLongOrderMQL4(x.OrderType))
                     .OrderBy(x => x.OpenTime));
         }
         public static List<Order> getShortOrdersOnly(List<Order> list)
         {
             return new List<Order>(list
-               .Where(x => list.Any(xp => OrderTypes.isShortOrderMQL4(x.OrderType)))
+               .Where(x => OrderTypes.isShortOrderMQL4(x.OrderType))
                    .OrderBy(x => x.OpenTime));
         }
         public static List<Order> getLongAndShortOrdersOnly(List<Order> list)
         {
             return new List<Order>(list
-               .Where(x => list.Any(xp => OrderTypes.isShortOrderMQL4(x.OrderType)) || OrderTypes.isLongOrderMQL4(x.OrderType))
+               .Where(x => OrderTypes.isShortOrderMQL4(x.OrderType) || OrderTypes.isLongOrderMQL4(x.OrderType))
                    .OrderBy(x => x.OpenTime));
         }
         public static List<Order> getMagicNumberOrdersOnly(List<Order> list, int magicN)
         {
             return new List<Order>(list
-              .Where(x => list.Any(xp => x.MagicNumber == magicN))
+              .Where(x => x.MagicNumber == magicN)
                   .OrderBy(x => x.OpenTime));
         }
         public static List<Order> getSymbolOrdersOnly(List<Order> list, string symbol)
         {
             return new List<Order>(list
-              .Where(x => list.Any(xp => x.Symbol == symbol))
+              .Where(x => x.Symbol == symbol)
                   .OrderBy(x => x.OpenTime));
         }
         public static List<Order> getSpecialOrdersOnly(List<Order> list)
         {
-            return new List<Order>(list.Where(x => list.Any(xp => x.OrderType >= OrderTypes.OP_BALANCE)).OrderBy(x => x.OpenTime));
+            return new List<Order>(list.Where(x => x.OrderType >= OrderTypes.OP_BALANCE).OrderBy(x => x.OpenTime));
         }
         public static double computeInitialCapital(List<Order> list)
         {
