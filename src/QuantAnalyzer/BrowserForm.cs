@@ -827,7 +827,7 @@ namespace QuantAnalyzer
 
                 string resultKey = "Portfolio";
                 sbyte direction = 0;
-                sbyte period = 127;
+                sbyte period = SampleTypes.FullSample;
                 string template = "SQDefaultWithPortfolio";
 
                 resultKey = QuantAnalyzer.DecodeUrlString(parameters["resultKey"]);
@@ -1001,7 +1001,7 @@ namespace QuantAnalyzer
                 string resultKey = QuantAnalyzer.DecodeUrlString(parameters["resultKey"]);
                 if (resultKey.TrimEnd(' ').Equals("Portfolio")) { resultKey = "Portfolio"; }
                 sbyte direction = Convert.ToSByte(parameters["direction"]);
-                sbyte type = 127;
+                sbyte type = SampleTypes.FullSample;
                 sbyte period = Convert.ToSByte(parameters["period"]);
 
                 OrdersList orders = new OrdersList("CreategetAnnualStatsID", BrowserForm.history_orders).filter(resultKey, direction, type, true);
@@ -1070,7 +1070,7 @@ namespace QuantAnalyzer
                 string resultKey = QuantAnalyzer.DecodeUrlString(parameters["resultKey"]);
                 if (resultKey.TrimEnd(' ').Equals("Portfolio")) { resultKey = "Portfolio"; }
                 sbyte direction = Convert.ToSByte(parameters["direction"]);
-                sbyte type = 127;
+                sbyte type = SampleTypes.FullSample;
                 sbyte period = Convert.ToSByte(parameters["period"]);
 
                 OrdersList orders = new OrdersList("CreategetAnnualStatsID", BrowserForm.history_orders).filter(resultKey, direction, type, true);
@@ -1173,7 +1173,7 @@ namespace QuantAnalyzer
 
                 string resultKey = "";
                 string resultKeyFilter = parameters["resultKey"];
-                if ("Portfolio+only".Equals(resultKeyFilter) || "Portfolio+parts+only".Equals(resultKeyFilter))
+                if (EquityChart.PORTFOLIO_ONLY.Equals(resultKeyFilter) || EquityChart.PORTFOLIO_PARTS_ONLY.Equals(resultKeyFilter))
                 {
                     resultKey = resultKeyFilter;
                     resultKeyFilter = "Portfolio";
@@ -1186,10 +1186,10 @@ namespace QuantAnalyzer
                 if (tsum < 1)
                 {
                     resultKeyFilter = "Portfolio";
-                    resultKey = "Portfolio+only";
+                    resultKey = EquityChart.PORTFOLIO_ONLY;
                 }
                 sbyte direction = Convert.ToSByte(parameters["direction"]);
-                sbyte type = 127;
+                sbyte type = SampleTypes.FullSample;
                 string xaxis = parameters["xaxis"];
                 sbyte drawdown = Convert.ToSByte(parameters["drawdown"]);
                 sbyte volume = Convert.ToSByte(parameters["volume"]);
@@ -1246,7 +1246,7 @@ namespace QuantAnalyzer
                 {
                     if (resultGroup.symbols().list().Count > 0)
                     {
-                        if (resultKey.Equals("Portfolio+only"))
+                        if (resultKey.Equals(EquityChart.PORTFOLIO_ONLY))
                         {
                             resultGroup.addSubresult(resultKeyFilter, settings, null);
                             foreach (string symbol in resultGroup.symbols().list())
@@ -1256,7 +1256,7 @@ namespace QuantAnalyzer
                         }
                         else if (resultKeyFilter.Equals("Portfolio"))
                         {
-                            if (resultKey.Equals("Portfolio+parts+only"))
+                            if (resultKey.Equals(EquityChart.PORTFOLIO_PARTS_ONLY))
                             {
                                 foreach (string symbol in resultGroup.symbols().list())
                                 {
@@ -1298,7 +1298,7 @@ namespace QuantAnalyzer
 
                 EquityChart eqChart = new EquityChart();
                 eqChart.reset();
-                eqChart.setPLType(10);
+                eqChart.setPLType(PlTypes.Money);
                 eqChart.setDomainAxisType(xaxis);
                 eqChart.setzoom(zoom, zoomwidth, zoomminX, zoommaxX);
 
@@ -1314,8 +1314,8 @@ namespace QuantAnalyzer
                         {
                             dataset.thickness = 1;
                             dataset.filled = true;
-                            dataset.fillColor = "#DAF5FF";
-                            dataset.fillNegativeColor = "#F49C9C";
+                            dataset.fillColor = EquityChart.EQUITY_AREA_FILL_COLOR;
+                            dataset.fillNegativeColor = EquityChart.EQUITY_AREA_FILL_NEGATIVE_COLOR;
                         }
                         if (resultKey.Equals("") && a == 0)
                         {
@@ -1330,14 +1330,14 @@ namespace QuantAnalyzer
                     var dataset = EquityChartUtils.generateDataset(resultGroup.orders(), xaxis, icapital);
                     dataset.title = "Balance";
                     dataset.filled = true;
-                    dataset.fillColor = "#DAF5FF";
-                    dataset.fillNegativeColor = "#F49C9C";
+                    dataset.fillColor = EquityChart.EQUITY_AREA_FILL_COLOR;
+                    dataset.fillNegativeColor = EquityChart.EQUITY_AREA_FILL_NEGATIVE_COLOR;
                     dataset.thickness = 1;
                     eqChart.addMainChartDataset(dataset);
                 }
 
                 // other parts
-                if (resultKey.Equals("Portfolio+parts+only"))
+                if (resultKey.Equals(EquityChart.PORTFOLIO_PARTS_ONLY))
                 {
                     stagnation = 0; volume = 0; drawdown = 0;
                 }
@@ -1573,7 +1573,7 @@ namespace QuantAnalyzer
                 string token = parameters["token"];
                 string resultKey = QuantAnalyzer.DecodeUrlString(parameters["resultKey"]);
                 sbyte direction = Convert.ToSByte(parameters["direction"]);
-                sbyte type = 127;
+                sbyte type = SampleTypes.FullSample;
 
                 int posStart = Convert.ToInt32(parameters["posStart"]);
                 int count = Convert.ToInt32(parameters["count"]);
