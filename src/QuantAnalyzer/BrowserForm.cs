@@ -210,8 +210,8 @@ namespace QuantAnalyzer
             this.Name = "BrowserForm";
             this.ShowIcon = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.GraphicForm_FormClosing);
-            this.Load += new System.EventHandler(this.GraphicForm_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.BrowserForm_FormClosing);
+            this.Load += new System.EventHandler(this.BrowserForm_Load);
             ((System.ComponentModel.ISupportInitialize)(this.constantsBindingSource1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.constantsBindingSource)).EndInit();
             this.ResumeLayout(false);
@@ -340,7 +340,7 @@ namespace QuantAnalyzer
         }
         public bool send_user_data()
         {
-            bool error = false;
+            bool success = false;
            
             try
             {
@@ -368,10 +368,10 @@ namespace QuantAnalyzer
                     var response = wb.UploadValues(QuantAnalyzer.ServerUrl("https://api.vendor.example/recheck/mtqa"), data);
                     var responseString = Encoding.Default.GetString(response);
 
-                    if (responseString.Contains("success")) { error = true; }
-                    else { error = false; }
+                    if (responseString.Contains("success")) { success = true; }
+                    else { success = false; }
                 }
-                return error;
+                return success;
             }
             catch (Exception ex)
             {
@@ -399,8 +399,8 @@ namespace QuantAnalyzer
             string dec_data;
             bool hacked = false;
             bool download = true;
-            bool flag = false;
-            bool sflag = false;
+            bool downloaded = false;
+            bool sent = false;
 
             try
             {
@@ -439,7 +439,7 @@ namespace QuantAnalyzer
 
                             if (!user_data.ContainsKey(today))
                             {
-                                sflag = send_user_data();
+                                sent = send_user_data();
                                 user_data = new Dictionary<string, Dictionary<string, Tuple<int, int>>>()
                                 {
                                     { DateTime.Now.ToString("dd.MM.yyyy"), new Dictionary<string, Tuple<int, int>>() }
@@ -449,7 +449,7 @@ namespace QuantAnalyzer
                             }
                         }
                      
-                        if (user_data.ContainsKey(DateTime.Now.ToString("dd.MM.yyyy")) && File.Exists(@"C:\MTQuantAnalyzer\Resources\MTANALYZER\data\config.xml") && !sflag) { download = false; }
+                        if (user_data.ContainsKey(DateTime.Now.ToString("dd.MM.yyyy")) && File.Exists(@"C:\MTQuantAnalyzer\Resources\MTANALYZER\data\config.xml") && !sent) { download = false; }
                     }
                     catch (Exception)
                     {
@@ -460,8 +460,8 @@ namespace QuantAnalyzer
 
                 if (File.Exists(@"C:\MTQuantAnalyzer\Resources\MTANALYZER\data\settings.bin")) { user_settings = JsonConvert.DeserializeObject<Dictionary<string, bool>>(FileProtector.Decrypt(System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(@"C:\MTQuantAnalyzer\Resources\MTANALYZER\data\settings.bin")))); }
 
-                if(download) { flag = downloadNewData(10); }
-                if(flag) { flag = unzipNewData(); }
+                if(download) { downloaded = downloadNewData(10); }
+                if(downloaded) { downloaded = unzipNewData(); }
 
                 mprloadSettings = parseXmlConfig();
             }
@@ -671,10 +671,10 @@ namespace QuantAnalyzer
         }
         #endregion // QAComunication
 
-        private void GraphicForm_Shown(object sender, EventArgs e)
+        private void BrowserForm_Shown(object sender, EventArgs e)
         {
         }
-        private void GraphicForm_FormClosing(object sender, FormClosingEventArgs e)
+        private void BrowserForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (e.CloseReason == CloseReason.ApplicationExitCall)
             {
@@ -689,7 +689,7 @@ namespace QuantAnalyzer
                 BrowserForm.hideFlag = true;
             }
         }
-        private void GraphicForm_Load(object sender, EventArgs e)
+        private void BrowserForm_Load(object sender, EventArgs e)
         {
             infoInitializeForm.Visible = false;
             infoInitializeForm.Hide();
