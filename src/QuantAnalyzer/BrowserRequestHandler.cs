@@ -62,9 +62,9 @@ namespace QuantAnalyzer
                 {
                     Dictionary<string, string> prms = QuantAnalyzer.parseURL(request.Url.Split('?').Last());
 
-                    string getSymbolsJSONstring = BrowserForm.CreategetAnnualStatsJSON(prms);
+                    string AnnualStatsJSONstring = BrowserForm.CreategetAnnualStatsJSON(prms);
                     browserControl.RegisterResourceHandler(request.Url,
-                        QuantAnalyzer.GenerateStreamFromString(getSymbolsJSONstring), "application/json");
+                        QuantAnalyzer.GenerateStreamFromString(AnnualStatsJSONstring), "application/json");
                 }
                 catch (Exception ex)
                 {
@@ -333,9 +333,6 @@ namespace QuantAnalyzer
         public void OnResourceRedirect(IWebBrowser browserControl, IBrowser browser, IFrame frame, IRequest request, IResponse response,
             ref string newUrl)
         {
-            string tempRef = newUrl;
-
-            newUrl = tempRef;
         }
 
         public bool OnProtocolExecution(IWebBrowser browserControl, IBrowser browser, string url)

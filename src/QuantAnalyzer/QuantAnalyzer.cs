@@ -306,24 +306,24 @@ namespace QuantAnalyzer
 					// next row, or past the end of the array and into the catch.
 					int j = 0;
 					string str = "";
-					string ss = Char.ConvertFromUtf32((int)((ushort)xarr_symbol.GetValue(idx(i, j))));
+					string ss = Char.ConvertFromUtf32((ushort)xarr_symbol.GetValue(idx(i, j)));
 					while (ss != Char.ConvertFromUtf32(0))
 					{
 						str += ss;
 						j++;
-						ss = Char.ConvertFromUtf32((int)((ushort)xarr_symbol.GetValue(idx(i, j))));
+						ss = Char.ConvertFromUtf32((ushort)xarr_symbol.GetValue(idx(i, j)));
 					}
 					o.Symbol = str;
 
 
 					j = 0;
 					str = "";
-					ss = Char.ConvertFromUtf32((int)((ushort)xarr_comment.GetValue(idx(i, j))));
+					ss = Char.ConvertFromUtf32((ushort)xarr_comment.GetValue(idx(i, j)));
 					while (ss != Char.ConvertFromUtf32(0))
 					{
 						str += ss;
 						j++;
-						ss = Char.ConvertFromUtf32((int)((ushort)xarr_comment.GetValue(idx(i, j))));
+						ss = Char.ConvertFromUtf32((ushort)xarr_comment.GetValue(idx(i, j)));
 					}
 					// Colons and commas in the comment become ';' and '.' so they cannot clash
 					// with separators used downstream.
