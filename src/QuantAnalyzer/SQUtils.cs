@@ -6,7 +6,7 @@ namespace QuantAnalyzer
     {
         public const double p6 = 1000000;
         public const double p7 = 10000000;
-        public const double factor2 = 1e-10;
+        public const double roundingCorrection = 1e-10;
         /// <summary>
         /// Rounds half away from zero after adding 1e-10, so values like 2.675 stored just below
         /// the half round up. For example round(2.675, 2) gives 2.68. Zero returns early so it
@@ -18,7 +18,7 @@ namespace QuantAnalyzer
                 return 0;
             }
             double decimalPlaces = 0;
-			value += factor2;
+			value += roundingCorrection;
 			switch (decimals) {
             case 1:
                 decimalPlaces = 10;
