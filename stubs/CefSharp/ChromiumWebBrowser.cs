@@ -19,9 +19,6 @@ namespace CefSharp.WinForms
 
         public IRequestHandler RequestHandler { get; set; }
 
-        // The scripts asked for; there is no page to run them in.
-        private readonly List<string> scripts = new List<string>();
-
         public void RegisterResourceHandler(string url, Stream stream, string mimeType)
         {
             using (MemoryStream copy = new MemoryStream())
@@ -31,9 +28,9 @@ namespace CefSharp.WinForms
             }
         }
 
+        /// <summary>There is no page to run the script in.</summary>
         public void ExecuteScriptAsync(string script)
         {
-            scripts.Add(script);
         }
 
         /// <summary>One request of the page: the handler runs first, then the registered answer is read.</summary>
