@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class AHPR : DatabankColumn
     {
         public AHPR()
-            : base(L.t("AHPR"), "Decimal2", 1, 0.0, 0.0, 1.0)
+            : base(L.t("AHPR"), "Decimal2", ValueTypes.Maximize, 0.0, 0.0, 1.0)
         {
             setTooltip(L.t("Average Holding Period Return"));
         }

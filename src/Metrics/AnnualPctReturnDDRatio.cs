@@ -7,7 +7,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class AnnualPctReturnDDRatio : DatabankColumn
     {
         public AnnualPctReturnDDRatio()
-            : base(L.t("Annual % / Max DD %"), "Decimal2", 1, 0.0, 0.0, 10.0)
+            : base(L.t("Annual % / Max DD %"), "Decimal2", ValueTypes.Maximize, 0.0, 0.0, 10.0)
         {
             setDependencies("AvgProfitPerYear");
             setDependencies("DrawdownPct");

@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class AvgConsecLosses : DatabankColumn
     {
         public AvgConsecLosses()
-            : base(L.t("Avg. Consec. Losses"), "Decimal2", 2, 0.0, 0.0, 20.0)
+            : base(L.t("Avg. Consec. Losses"), "Decimal2", ValueTypes.Minimize, 0.0, 0.0, 20.0)
         {
             setTooltip(L.t("Average Consecutive Losses"));
         }

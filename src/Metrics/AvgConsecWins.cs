@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class AvgConsecWins : DatabankColumn
     {
         public AvgConsecWins()
-            : base(L.t("Avg. Consec. Wins"), "Decimal2", 1, 0.0, 0.0, 20.0)
+            : base(L.t("Avg. Consec. Wins"), "Decimal2", ValueTypes.Maximize, 0.0, 0.0, 20.0)
         {
             setTooltip(L.t("Average Consecutive Wins"));
         }

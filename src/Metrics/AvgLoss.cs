@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class AvgLoss : DatabankColumn
     {
         public AvgLoss()
-            : base(L.t("Avg. Loss"), "Decimal2PL", 2, 0.0, -200.0, 0.0)
+            : base(L.t("Avg. Loss"), "Decimal2PL", ValueTypes.Minimize, 0.0, -200.0, 0.0)
         {
             setDependencies("NumberOfLosses");
             setDependencies("GrossLoss");

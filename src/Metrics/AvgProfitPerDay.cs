@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class AvgProfitPerDay : DatabankColumn
     {
         public AvgProfitPerDay()
-            : base(L.t("Avg. Profit Per Day"), "Decimal2PL", 1, 0.0, 0.0, 200.0)
+            : base(L.t("Avg. Profit Per Day"), "Decimal2PL", ValueTypes.Maximize, 0.0, 0.0, 200.0)
         {
             setDependencies("TotalTradingDays");
             setDependencies("NetProfit");

@@ -7,7 +7,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class AvgProfitPerMonth : DatabankColumn
     {
         public AvgProfitPerMonth()
-            : base(L.t("Avg. Profit Per Month"), "Decimal2PL", 1, 0.0, 0.0, 200.0)
+            : base(L.t("Avg. Profit Per Month"), "Decimal2PL", ValueTypes.Maximize, 0.0, 0.0, 200.0)
         {
             // Both dependencies must be computed before compute reads them from stats.
             setDependencies("TotalTradingMonths");

@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class AvgProfitPerYear : DatabankColumn
     {
         public AvgProfitPerYear()
-            : base(L.t("Avg. Profit Per Year"), "Decimal2PL", 1, 0.0, 0.0, 200.0)
+            : base(L.t("Avg. Profit Per Year"), "Decimal2PL", ValueTypes.Maximize, 0.0, 0.0, 200.0)
         {
             // TotalTradingYears and NetProfit must already be in stats when compute runs.
             setDependencies("TotalTradingYears");

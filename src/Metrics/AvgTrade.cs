@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class AvgTrade : DatabankColumn
     {
         public AvgTrade()
-            : base(L.t("Avg. Trade"), "Decimal2PL", 1, 0.0, 0.0, 200.0)
+            : base(L.t("Avg. Trade"), "Decimal2PL", ValueTypes.Maximize, 0.0, 0.0, 200.0)
         {
             // Both dependencies must be in stats before compute reads them.
             setDependencies("NumberOfTrades");

@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class AvgTradesPerDay : DatabankColumn
     {
         public AvgTradesPerDay()
-            : base(L.t("Avg. Trades Per Day"), "Decimal2", 2, 0.0, 0.0, 200.0)
+            : base(L.t("Avg. Trades Per Day"), "Decimal2", ValueTypes.Minimize, 0.0, 0.0, 200.0)
         {
             setDependencies("TotalTradingDays");
             setDependencies("NumberOfTrades");

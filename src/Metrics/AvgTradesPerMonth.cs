@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class AvgTradesPerMonth : DatabankColumn
     {
         public AvgTradesPerMonth()
-            : base(L.t("Avg. Trades Per Month"), "Decimal2", 2, 0.0, 0.0, 1000.0)
+            : base(L.t("Avg. Trades Per Month"), "Decimal2", ValueTypes.Minimize, 0.0, 0.0, 1000.0)
         {
             setDependencies("NumberOfTrades");
             setDependencies("TotalTradingMonths");

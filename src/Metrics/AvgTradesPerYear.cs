@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class AvgTradesPerYear : DatabankColumn
     {
         public AvgTradesPerYear()
-            : base(L.t("Avg. Trades Per Year"), "Decimal2", 2, 0.0, 0.0, 2000.0)
+            : base(L.t("Avg. Trades Per Year"), "Decimal2", ValueTypes.Minimize, 0.0, 0.0, 2000.0)
         {
             setDependencies("NumberOfTrades");
             setDependencies("TotalTradingYears");

@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class AvgWin : DatabankColumn
     {
         public AvgWin()
-            : base(L.t("Avg. Win"), "Decimal2PL", 1, 0.0, 0.0, 200.0)
+            : base(L.t("Avg. Win"), "Decimal2PL", ValueTypes.Maximize, 0.0, 0.0, 200.0)
         {
             setDependencies("NumberOfProfits");
             setDependencies("GrossProfit");

@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class BacktestDuration : DatabankColumn
     {
         public BacktestDuration()
-            : base(L.t("Backtest Duration (s)"), "Text", 2, 0.0, 0.0, 200.0)
+            : base(L.t("Backtest Duration (s)"), "Text", ValueTypes.Minimize, 0.0, 0.0, 200.0)
         {
            setTooltip(L.t("Backtest duration in seconds"));
         }

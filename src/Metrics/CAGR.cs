@@ -8,7 +8,7 @@ namespace QuantAnalyzer.Stats.Metrics
     /// </summary>
     public class CAGR : DatabankColumn
     {
-        public CAGR() : base(L.t("CAGR"), "Decimal2Pct", 1, 0.0, 0.0, 50.0) {
+        public CAGR() : base(L.t("CAGR"), "Decimal2Pct", ValueTypes.Maximize, 0.0, 0.0, 50.0) {
             setDependencies("TotalTradingYears");
             setTooltip(L.t("Compound Annual Growth Rate"));
         }

@@ -5,7 +5,7 @@ namespace QuantAnalyzer.Stats.Metrics
     /// </summary>
     public class CalmarRatio : DatabankColumn
     {
-        public CalmarRatio() : base(L.t("CalmarRatio"), "Decimal2", 1, 0.0, 0.0, 10.0)
+        public CalmarRatio() : base(L.t("CalmarRatio"), "Decimal2", ValueTypes.Maximize, 0.0, 0.0, 10.0)
         {
             // CAGR and DrawdownPct must be computed before this column.
             setDependencies("CAGR");

@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class Commission : DatabankColumn
     {
         public Commission()
-            : base(L.t("Commission"), "Decimal2PL", 2, 0.0, 0.0, 5.0)
+            : base(L.t("Commission"), "Decimal2PL", ValueTypes.Minimize, 0.0, 0.0, 5.0)
         {
         }
 

@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class Complexity : DatabankColumn
     {
         public Complexity()
-            : base(L.t("Complexity"), "Integer", 2, 0.0, 0.0, 100.0)
+            : base(L.t("Complexity"), "Integer", ValueTypes.Minimize, 0.0, 0.0, 100.0)
         {
             
         }

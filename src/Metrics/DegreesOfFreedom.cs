@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class DegreesOfFreedom : DatabankColumn
     {
         public DegreesOfFreedom()
-            : base(L.t("Degrees of freedom"), "Integer", 2, 0.0, 0.0, 100.0)
+            : base(L.t("Degrees of freedom"), "Integer", ValueTypes.Minimize, 0.0, 0.0, 100.0)
         {
 
         }

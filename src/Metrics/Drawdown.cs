@@ -7,7 +7,7 @@ namespace QuantAnalyzer.Stats.Metrics
     /// </summary>
     public class Drawdown : DatabankColumn
     {
-        public Drawdown() : base(L.t("Drawdown"), "Decimal2PL", 2, 0.0, 0.0, 10000.0)
+        public Drawdown() : base(L.t("Drawdown"), "Decimal2PL", ValueTypes.Minimize, 0.0, 0.0, 10000.0)
         {
             setDependentOnTradingPeriod(true);
         }

@@ -8,7 +8,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class DrawdownPct : DatabankColumn
     {
 
-        public DrawdownPct() : base(L.t("Max DD %"), "Decimal2Pct", 2, 0.0, 0.0, 100.0)
+        public DrawdownPct() : base(L.t("Max DD %"), "Decimal2Pct", ValueTypes.Minimize, 0.0, 0.0, 100.0)
         {
             setTooltip(L.t("Max Drawdown in %"));
         }

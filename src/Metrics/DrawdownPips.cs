@@ -8,7 +8,7 @@ namespace QuantAnalyzer.Stats.Metrics
     /// </summary>
     public class DrawdownPips : DatabankColumn
     {
-        public DrawdownPips() : base(L.t("Max DD pips"), "Decimal2Pips", 2, 0.0, 0.0, 1000.0)
+        public DrawdownPips() : base(L.t("Max DD pips"), "Decimal2Pips", ValueTypes.Minimize, 0.0, 0.0, 1000.0)
         {
             setTooltip(L.t("Max Drawdown in pips"));
             setDependentOnTradingPeriod(true);

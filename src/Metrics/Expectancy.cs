@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class Expectancy : DatabankColumn
     {
         public Expectancy()
-            : base(L.t("Expectancy"), "Decimal2", 1, 0.0, 0.0, 40.0)
+            : base(L.t("Expectancy"), "Decimal2", ValueTypes.Maximize, 0.0, 0.0, 40.0)
         {
             setDependencies("NetProfit");
             setDependencies("NumberOfTrades");

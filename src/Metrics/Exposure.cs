@@ -15,7 +15,7 @@ namespace QuantAnalyzer.Stats.Metrics
         private readonly int millisInDay = 24 * 60 * 60 * 1000;
 
         public Exposure()
-            : base(L.t("Exposure"), "Decimal2Pct", 2, 0.0, 0.0, 100.0)
+            : base(L.t("Exposure"), "Decimal2Pct", ValueTypes.Minimize, 0.0, 0.0, 100.0)
         {
             setTooltip(L.t("Exposure = # bars in all positions / total # bars in the sample"));
             // Restricted to the P/L type with code 10.

@@ -9,7 +9,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class FiltersResult : DatabankColumn
     {
         public FiltersResult()
-            : base(L.t("Filters result"), "Text", 1, 0.0, 0.0, 100.0)
+            : base(L.t("Filters result"), "Text", ValueTypes.Maximize, 0.0, 0.0, 100.0)
         {
             setTooltip(L.t("Filters result"));
             setWidth(100);

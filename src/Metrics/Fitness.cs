@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class Fitness : DatabankColumn
     {
         public Fitness()
-            : base(L.t("Fitness"), "Decimal2", 1, 0.0, 0.0, 1.0)
+            : base(L.t("Fitness"), "Decimal2", ValueTypes.Maximize, 0.0, 0.0, 1.0)
         {
             setTooltip(L.t("Fitness rank"));
             setWidth(45);

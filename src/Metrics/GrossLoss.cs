@@ -8,7 +8,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class GrossLoss : DatabankColumn
     {
         public GrossLoss()
-            : base(L.t("Gross loss"), "Decimal2PL", 1, 0.0, -10000.0, 10000.0)
+            : base(L.t("Gross loss"), "Decimal2PL", ValueTypes.Maximize, 0.0, -10000.0, 10000.0)
         {
             setWidth(100);
         }

@@ -5,7 +5,7 @@ namespace QuantAnalyzer.Stats.Metrics
     /// </summary>
     public class GrossProfit : DatabankColumn
     {
-        public GrossProfit() : base(L.t("Gross profit"), "Decimal2PL", 1, 0.0, -10000, 10000)
+        public GrossProfit() : base(L.t("Gross profit"), "Decimal2PL", ValueTypes.Maximize, 0.0, -10000, 10000)
         {
             setWidth(100);
         }

@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics {
     /// </summary>
     public class InitialDeposit : DatabankColumn {
         public InitialDeposit()
-            : base(L.t("Initial deposit"), "Decimal2", 1, 0.0, 0.0, 1.0) {
+            : base(L.t("Initial deposit"), "Decimal2", ValueTypes.Maximize, 0.0, 0.0, 1.0) {
             setWidth(100);
         }
 

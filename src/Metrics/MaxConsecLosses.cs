@@ -9,7 +9,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class MaxConsecLosses : DatabankColumn
     {
         public MaxConsecLosses()
-            : base(L.t("Max Consec. Losses"), "Integer", 2, 0.0, 0.0, 20.0)
+            : base(L.t("Max Consec. Losses"), "Integer", ValueTypes.Minimize, 0.0, 0.0, 20.0)
         {
             setTooltip(L.t("Maximum Consecutive Losses"));
         }

@@ -9,7 +9,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class MaxConsecWins : DatabankColumn
     {
         public MaxConsecWins()
-            : base(L.t("Max Consec. Wins"), "Integer", 1, 0.0, 0.0, 20.0)
+            : base(L.t("Max Consec. Wins"), "Integer", ValueTypes.Maximize, 0.0, 0.0, 20.0)
         {
             setTooltip(L.t("Maximum Consecutive Wins"));
         }

@@ -7,7 +7,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class MaxLoss : DatabankColumn
     {
         public MaxLoss()
-            : base(L.t("Max Loss"), "Decimal2PL", 2, 0.0, -10000.0, 10000.0)
+            : base(L.t("Max Loss"), "Decimal2PL", ValueTypes.Minimize, 0.0, -10000.0, 10000.0)
         {
             setDependencies("NumberOfProfits");
         }

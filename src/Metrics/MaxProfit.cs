@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class MaxProfit : DatabankColumn
     {
         public MaxProfit()
-            : base(L.t("Max Profit"), "Decimal2PL", 1, 0.0, -10000.0, 10000.0)
+            : base(L.t("Max Profit"), "Decimal2PL", ValueTypes.Maximize, 0.0, -10000.0, 10000.0)
         {
             setDependencies("NumberOfProfits");
         }

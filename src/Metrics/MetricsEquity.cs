@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace QuantAnalyzer.Stats.Metrics
 {
     public class RExpectancy : DatabankColumn {
-	    public RExpectancy() : base(L.t("R Expectancy"), "Decimal2", 1, 0, -5, 5) {
+	    public RExpectancy() : base(L.t("R Expectancy"), "Decimal2", ValueTypes.Maximize, 0, -5, 5) {
 		    setDependencies("NetProfit");
 		    setDependencies("NumberOfTrades");
 		    setDependencies("AvgLoss");
@@ -32,7 +32,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class RExpectancyScore : DatabankColumn {
-	    public RExpectancyScore() : base(L.t("R Expectancy Score"), "Decimal2", 1, 0, -5, 5) {
+	    public RExpectancyScore() : base(L.t("R Expectancy Score"), "Decimal2", ValueTypes.Maximize, 0, -5, 5) {
 		    setDependencies("NumberOfTrades");
 		    setDependencies("RExpectancy");
 		    setDependencies("AvgTradesPerMonth");
@@ -57,7 +57,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class RSquared : DatabankColumn {
-	    public RSquared() : base(L.t("RSquared"), "Decimal2", 1, 0, 0, 1) {
+	    public RSquared() : base(L.t("RSquared"), "Decimal2", ValueTypes.Maximize, 0, 0, 1) {
 		    setTooltip(L.t("RSquared - how straight is the equity curve"));
 		    setPLTypeRestrictions(10);
 		    setDirectionRestrictions(0);
@@ -161,7 +161,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class SharpeRatio : DatabankColumn {
-	    public SharpeRatio() : base(L.t("Sharpe Ratio"), "Decimal2", 1, 0, -1, 1) {
+	    public SharpeRatio() : base(L.t("Sharpe Ratio"), "Decimal2", ValueTypes.Maximize, 0, -1, 1) {
 		    setTooltip(L.t("Sharpe Ratio (annualized)"));
 		    setPLTypeRestrictions(10);
 		    setDirectionRestrictions(0);
@@ -279,7 +279,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class SQN : DatabankColumn {
-	    public SQN() : base(L.t("SQN"), "Decimal2", 1, 0, 0, 20) {
+	    public SQN() : base(L.t("SQN"), "Decimal2", ValueTypes.Maximize, 0, 0, 20) {
 		    setTooltip(L.t("Strategy Quality Number"));
 		    setDependencies("AvgLoss");
 		    setDependencies("NumberOfTrades");
@@ -431,7 +431,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class SQNScore : DatabankColumn {
-	    public SQNScore() : base(L.t("SQN Score"), "Decimal2", 1, 0, -1, 1) {
+	    public SQNScore() : base(L.t("SQN Score"), "Decimal2", ValueTypes.Maximize, 0, -1, 1) {
 		    setTooltip(L.t("Strategy Quality Number Score"));
 		    setDependencies("SQN");
 	    }
@@ -445,7 +445,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class Stability : DatabankColumn {
-	    public Stability() : base(L.t("Stability"), "Decimal2", 1, 0, 0, 1) {
+	    public Stability() : base(L.t("Stability"), "Decimal2", ValueTypes.Maximize, 0, 0, 1) {
 		    setTooltip(L.t("Stability - how straight and steep is the equity curve"));
 		    setPLTypeRestrictions(10);
 		    setDirectionRestrictions(0);
@@ -503,7 +503,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class StabilitySQ3 : DatabankColumn {
-	    public StabilitySQ3() : base(L.t("Stability SQ3"), "Decimal2", 1, 0, 0, 1) {
+	    public StabilitySQ3() : base(L.t("Stability SQ3"), "Decimal2", ValueTypes.Maximize, 0, 0, 1) {
 		    setTooltip(L.t("Stability - how straight and steep is the equity curve (SQ3 version)"));
 		    setPLTypeRestrictions(10);
 		    setDirectionRestrictions(0);
@@ -634,7 +634,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class Stagnation : DatabankColumn {
-	    public Stagnation() : base(L.t("Stagnation"), "Integer", 2, 0, 0, 10000) {
+	    public Stagnation() : base(L.t("Stagnation"), "Integer", ValueTypes.Minimize, 0, 0, 10000) {
 		    setTooltip(L.t("Stagnation in Days"));
 		    setDependentOnTradingPeriod(true);
 	    }
@@ -809,7 +809,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class StagnationPct : DatabankColumn {
-	    public StagnationPct() : base(L.t("% Stagnation"), "Decimal2Pct", 2, 0, 0, 100) {
+	    public StagnationPct() : base(L.t("% Stagnation"), "Decimal2Pct", ValueTypes.Minimize, 0, 0, 100) {
 		    setTooltip(L.t("Stagnation in % from total days"));
 		    setDependencies("Stagnation");
 	    }
@@ -821,7 +821,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class StandardDev : DatabankColumn {
-	    public StandardDev() : base("StandardDev", "Decimal2", 1, 0, -1, 1) {
+	    public StandardDev() : base("StandardDev", "Decimal2", ValueTypes.Maximize, 0, -1, 1) {
 		    setTooltip(L.t("Standard Deviation of Trades"));
 		    setDependencies("AvgTrade");
 	    }
@@ -856,7 +856,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class Symbol : DatabankColumn {
-	    public Symbol() : base("Symbol", "Text", 2, 0, 0, 10000) {
+	    public Symbol() : base("Symbol", "Text", ValueTypes.Minimize, 0, 0, 10000) {
 		    setTooltip(L.t("Symbol on which the test was made"));
 		    setWidth(150);
 		    printsSpecialValue(true);
@@ -874,7 +874,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class Symmetry : DatabankColumn {
-	    public Symmetry() : base(L.t("Symmetry"), "Decimal2Pct", 1, 0, 0, 100) {
+	    public Symmetry() : base(L.t("Symmetry"), "Decimal2Pct", ValueTypes.Maximize, 0, 0, 100) {
 		    setTooltip(L.t("How symmetrical is profit between Long and Short side?"));
 		    setDependencies("NetProfit");
 		    setDirectionRestrictions(0);
@@ -920,7 +920,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class TimeFrame : DatabankColumn {
-	    public TimeFrame() : base(L.t("TimeFrame"), "Text", 1, 0, 0, 100) {
+	    public TimeFrame() : base(L.t("TimeFrame"), "Text", ValueTypes.Maximize, 0, 0, 100) {
 		    setTooltip(L.t("Timeframe on which the test was made"));
 		    setWidth(100);
 		    printsSpecialValue(true);
@@ -938,7 +938,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class TotalTradingDays : DatabankColumn {
-	    public TotalTradingDays() : base(L.t("Total Trading Days"), "Integer", 2, 0, 10, 1000) {
+	    public TotalTradingDays() : base(L.t("Total Trading Days"), "Integer", ValueTypes.Minimize, 0, 10, 1000) {
 		    setPLTypeRestrictions(10);
 	    }
 
@@ -1092,7 +1092,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class TotalTradingMonths : DatabankColumn {
-	    public TotalTradingMonths() : base(L.t("Total Trading Months"), "Integer", 2, 0, 10, 1000) {
+	    public TotalTradingMonths() : base(L.t("Total Trading Months"), "Integer", ValueTypes.Minimize, 0, 10, 1000) {
 		    setDependencies("TotalTradingDays");
 	    }
 
@@ -1103,7 +1103,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class TotalTradingYears : DatabankColumn {
-	    public TotalTradingYears() : base(L.t("Total Trading Years"), "Integer", 2, 0, 10, 1000) {
+	    public TotalTradingYears() : base(L.t("Total Trading Years"), "Integer", ValueTypes.Minimize, 0, 10, 1000) {
 		    setDependencies("TotalTradingDays");
 	    }
 
@@ -1114,7 +1114,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class TradesSymmetry : DatabankColumn {
-	    public TradesSymmetry() : base(L.t("Trades Symmetry"), "Decimal2Pct", 1, 0, 0, 100) {
+	    public TradesSymmetry() : base(L.t("Trades Symmetry"), "Decimal2Pct", ValueTypes.Maximize, 0, 0, 100) {
 		    setTooltip(L.t("How symmetrical is number oftrades between Long and Short side?"));
 		    setDependencies("NumberOfTrades");
 		    setDirectionRestrictions(0);
@@ -1153,7 +1153,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class WinLossRatio : DatabankColumn {
-	    public WinLossRatio() : base("Win/Loss ratio", "Decimal2", 1, 0, -5, 5) {
+	    public WinLossRatio() : base("Win/Loss ratio", "Decimal2", ValueTypes.Maximize, 0, -5, 5) {
 		    setDependencies("NumberOfProfits");
 		    setDependencies("NumberOfLosses");
 	    }
@@ -1168,7 +1168,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class WinningPct : DatabankColumn {
-	    public WinningPct() : base(L.t("Winning Percent"), "Decimal2Pct", 1, 0, -5, 5) {
+	    public WinningPct() : base(L.t("Winning Percent"), "Decimal2Pct", ValueTypes.Maximize, 0, -5, 5) {
 		    setDependencies("NumberOfProfits");
 		    setDependencies("NumberOfLosses");
 	    }
@@ -1184,7 +1184,7 @@ namespace QuantAnalyzer.Stats.Metrics
     }
 
     public class WorstYearProfit : DatabankColumn {
-	    public WorstYearProfit() : base(L.t("Worst Year Profit"), "Decimal2PL", 2, 0, -10000, 10000) {
+	    public WorstYearProfit() : base(L.t("Worst Year Profit"), "Decimal2PL", ValueTypes.Minimize, 0, -10000, 10000) {
 		    setWidth(100);
 	    }
 

@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class MiniEquityChart : DatabankColumn
     {
         public MiniEquityChart()
-            : base(L.t("Mini equity chart"), "Text", 2, 0.0, 0.0, 0.0)
+            : base(L.t("Mini equity chart"), "Text", ValueTypes.Minimize, 0.0, 0.0, 0.0)
         {
             setWidth(150);
             setEditable(true);

@@ -10,7 +10,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class NSymmetry : DatabankColumn
     {
         public NSymmetry()
-            : base(L.t("NSymmetry"), "Decimal2Pct", 1, 0.0, 0.0, 100.0)
+            : base(L.t("NSymmetry"), "Decimal2Pct", ValueTypes.Maximize, 0.0, 0.0, 100.0)
         {
             setTooltip(L.t("How symmetrical is profit between Long and Short side? The difference of NSymmetry from Symmetry is that if one side is in profit and other in loss it returns -1 instead of 0."));
             setDependencies("NetProfit");

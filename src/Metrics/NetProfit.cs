@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class NetProfit : DatabankColumn
     {
         public NetProfit()
-            : base(L.t("Net profit"), "Decimal2PL", 1, 0.0, -10000.0, 10000.0)
+            : base(L.t("Net profit"), "Decimal2PL", ValueTypes.Maximize, 0.0, -10000.0, 10000.0)
         {
             setWidth(100);
             setDependentOnTradingPeriod(true);

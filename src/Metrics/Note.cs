@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class Note : DatabankColumn
     {
         public Note()
-            : base(L.t("Note"), "Text", 2, 0.0, 0.0, 0.0)
+            : base(L.t("Note"), "Text", ValueTypes.Minimize, 0.0, 0.0, 0.0)
         {
             setWidth(150);
             setEditable(true);

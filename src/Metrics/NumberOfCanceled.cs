@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class NumberOfCanceled : DatabankColumn
     {
         public NumberOfCanceled()
-            : base(L.t("# of canceled"), "Integer", 3, 0.0, 0.0, 100.0)
+            : base(L.t("# of canceled"), "Integer", ValueTypes.Aproximate, 0.0, 0.0, 100.0)
         {
             setTooltip(L.t("Number of canceled trades"));
             setWidth(70);

@@ -7,7 +7,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class NumberOfLosses : DatabankColumn
     {
         public NumberOfLosses()
-            : base(L.t("# of losses"), "Integer", 2, 0.0, 0.0, 100.0)
+            : base(L.t("# of losses"), "Integer", ValueTypes.Minimize, 0.0, 0.0, 100.0)
         {
             setTooltip(L.t("Number of losses"));
             setWidth(70);

@@ -8,7 +8,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class NumberOfProfits : DatabankColumn
     {
         public NumberOfProfits()
-            : base(L.t("# of profits"), "Integer", 1, 0.0, 0.0, 100.0)
+            : base(L.t("# of profits"), "Integer", ValueTypes.Maximize, 0.0, 0.0, 100.0)
         {
             setTooltip(L.t("Number of profits"));
             setWidth(70);

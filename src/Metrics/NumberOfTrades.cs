@@ -6,7 +6,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class NumberOfTrades : DatabankColumn
     {
         public NumberOfTrades()
-            : base(L.t("# of trades"), "Integer", 3, 0.0, 0.0, 100.0)
+            : base(L.t("# of trades"), "Integer", ValueTypes.Aproximate, 0.0, 0.0, 100.0)
         {
             setWidth(70);
             setTooltip(L.t("Number of trades"));

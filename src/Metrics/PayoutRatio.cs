@@ -8,7 +8,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class PayoutRatio : DatabankColumn
     {
         public PayoutRatio()
-            : base(L.t("Payout ratio"), "Decimal2", 1, 0.0, 0.0, 10.0)
+            : base(L.t("Payout ratio"), "Decimal2", ValueTypes.Maximize, 0.0, 0.0, 10.0)
         {
             setDependencies("AvgWin");
             setDependencies("AvgLoss");

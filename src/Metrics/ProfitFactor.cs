@@ -8,7 +8,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class ProfitFactor : DatabankColumn
     {
         public ProfitFactor()
-            : base(L.t("Profit factor"), "Decimal2", 1, 0.0, 0.0, 10.0)
+            : base(L.t("Profit factor"), "Decimal2", ValueTypes.Maximize, 0.0, 0.0, 10.0)
         {
             setDependencies("NumberOfLosses");
             setDependencies("GrossLoss");

@@ -5,7 +5,7 @@ namespace QuantAnalyzer.Stats.Metrics
     /// </summary>
     public class ResultsName : DatabankColumn
     {
-        public ResultsName() : base(L.t("Results Name"), "Text", 1, 0.0, 0.0, 0.0) {
+        public ResultsName() : base(L.t("Results Name"), "Text", ValueTypes.Maximize, 0.0, 0.0, 0.0) {
             setWidth(170);
         }
 

@@ -8,7 +8,7 @@ namespace QuantAnalyzer.Stats.Metrics
     public class ReturnDDRatio : DatabankColumn
     {
         public ReturnDDRatio()
-            : base(L.t("Ret/DD Ratio"), "Decimal2", 1, 0.0, -20.0, 20.0)
+            : base(L.t("Ret/DD Ratio"), "Decimal2", ValueTypes.Maximize, 0.0, -20.0, 20.0)
         {
             setDependencies("NetProfit");
             setDependencies("Drawdown");

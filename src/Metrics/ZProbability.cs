@@ -8,7 +8,7 @@ namespace QuantAnalyzer.Stats.Metrics {
     /// </summary>
     public class ZProbability : DatabankColumn {
         
-        public ZProbability():base(L.t("ZProbability"),"Decimal2",1,0,-10,10){
+        public ZProbability():base(L.t("ZProbability"),"Decimal2",ValueTypes.Maximize,0,-10,10){
             // ZScore must be computed first because compute reads it from the stats map.
             setDependencies("ZScore");
         }

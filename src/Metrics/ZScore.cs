@@ -9,7 +9,7 @@ namespace QuantAnalyzer.Stats.Metrics {
     /// </summary>
     public class ZScore : DatabankColumn {
         
-        public ZScore() : base(L.t("ZScore"), "Decimal2", 1, 0, -10, 10) {
+        public ZScore() : base(L.t("ZScore"), "Decimal2", ValueTypes.Maximize, 0, -10, 10) {
             // AvgTrade must be computed first; it only feeds the deviation sum, and that sum is
             // not used in the Z formula.
             setDependencies("AvgTrade");
