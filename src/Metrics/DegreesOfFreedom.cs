@@ -25,9 +25,9 @@ namespace QuantAnalyzer.Stats.Metrics
         }
 
         private int getNumberOfTrades(ResultsGroup results, string resultKey) {
-            // Reads the trade count from the stats fetched with (0, 10, 10). If those stats are
-            // missing, the count is 0.
-            SQStats stats = results.subResult(resultKey).stats(0, 10, 10);
+            // Reads the trade count from the in-sample money stats of both directions. If those
+            // stats are missing, the count is 0.
+            SQStats stats = results.subResult(resultKey).stats(Directions.Both, PlTypes.Money, SampleTypes.InSample);
 
             if (stats != null)
             {

@@ -18,8 +18,7 @@ namespace QuantAnalyzer.Stats.Metrics
             : base(L.t("Exposure"), "Decimal2Pct", ValueTypes.Minimize, 0.0, 0.0, 100.0)
         {
             setTooltip(L.t("Exposure = # bars in all positions / total # bars in the sample"));
-            // Restricted to the P/L type with code 10.
-            setPLTypeRestrictions(10);
+            setPLTypeRestrictions(PlTypes.Money);
         }
 
         public override double compute(SQStats stats, StatsTypeCombination combination, OrdersList ordersList, SettingsMap settings, SQStats statsLong, SQStats statsShort)

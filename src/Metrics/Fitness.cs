@@ -14,8 +14,9 @@ namespace QuantAnalyzer.Stats.Metrics
 
         public override string getValue(ResultsGroup results, string resultKey, sbyte direction, sbyte plType, sbyte sampleType)
         {
-            // Ignores the requested key, direction and P/L type, and uses "Portfolio", 0 and 10.
-            return base.getValue(results, "Portfolio", 0, 10, sampleType);
+            // Ignores the requested key, direction and P/L type, and uses the portfolio, both
+            // directions and money.
+            return base.getValue(results, "Portfolio", Directions.Both, PlTypes.Money, sampleType);
         }
     }
 }

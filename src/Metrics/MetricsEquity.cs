@@ -59,8 +59,8 @@ namespace QuantAnalyzer.Stats.Metrics
     public class RSquared : DatabankColumn {
 	    public RSquared() : base(L.t("RSquared"), "Decimal2", ValueTypes.Maximize, 0, 0, 1) {
 		    setTooltip(L.t("RSquared - how straight is the equity curve"));
-		    setPLTypeRestrictions(10);
-		    setDirectionRestrictions(0);
+		    setPLTypeRestrictions(PlTypes.Money);
+		    setDirectionRestrictions(Directions.Both);
 	    }
 
         public override double compute(SQStats stats, StatsTypeCombination combination, OrdersList ordersList, SettingsMap settings, SQStats statsLong, SQStats statsShort) {
@@ -70,7 +70,7 @@ namespace QuantAnalyzer.Stats.Metrics
 
             // The metric compares the daily equity curve with a straight line drawn between its
             // end points.
-            double[] pl = DailyEquityComputer.computeDailyEquity(ordersList, 10);
+            double[] pl = DailyEquityComputer.computeDailyEquity(ordersList, PlTypes.Money);
 
             double[] line = getLineValues(pl);
 
@@ -163,8 +163,8 @@ namespace QuantAnalyzer.Stats.Metrics
     public class SharpeRatio : DatabankColumn {
 	    public SharpeRatio() : base(L.t("Sharpe Ratio"), "Decimal2", ValueTypes.Maximize, 0, -1, 1) {
 		    setTooltip(L.t("Sharpe Ratio (annualized)"));
-		    setPLTypeRestrictions(10);
-		    setDirectionRestrictions(0);
+		    setPLTypeRestrictions(PlTypes.Money);
+		    setDirectionRestrictions(Directions.Both);
 	    }
 
         private readonly long DAY_DURATION = 86400L;
@@ -287,8 +287,8 @@ namespace QuantAnalyzer.Stats.Metrics
 		    setDependencies("Expectancy");
 		    setDependencies("StandardDev");
 
-		    setPLTypeRestrictions(10);
-		    setDirectionRestrictions(0);
+		    setPLTypeRestrictions(PlTypes.Money);
+		    setDirectionRestrictions(Directions.Both);
 	    }
 
         public override double compute(SQStats stats, StatsTypeCombination combination, OrdersList ordersList, SettingsMap settings, SQStats statsLong, SQStats statsShort) {
@@ -447,8 +447,8 @@ namespace QuantAnalyzer.Stats.Metrics
     public class Stability : DatabankColumn {
 	    public Stability() : base(L.t("Stability"), "Decimal2", ValueTypes.Maximize, 0, 0, 1) {
 		    setTooltip(L.t("Stability - how straight and steep is the equity curve"));
-		    setPLTypeRestrictions(10);
-		    setDirectionRestrictions(0);
+		    setPLTypeRestrictions(PlTypes.Money);
+		    setDirectionRestrictions(Directions.Both);
 		    setDependencies("NetProfit");
 	    }
 
@@ -457,7 +457,7 @@ namespace QuantAnalyzer.Stats.Metrics
                 return 0;
             }
 
-            double[] pl = DailyEquityComputer.computeDailyEquity(ordersList, 10);
+            double[] pl = DailyEquityComputer.computeDailyEquity(ordersList, PlTypes.Money);
 
             double[] line = getLineValues(pl);
 
@@ -505,8 +505,8 @@ namespace QuantAnalyzer.Stats.Metrics
     public class StabilitySQ3 : DatabankColumn {
 	    public StabilitySQ3() : base(L.t("Stability SQ3"), "Decimal2", ValueTypes.Maximize, 0, 0, 1) {
 		    setTooltip(L.t("Stability - how straight and steep is the equity curve (SQ3 version)"));
-		    setPLTypeRestrictions(10);
-		    setDirectionRestrictions(0);
+		    setPLTypeRestrictions(PlTypes.Money);
+		    setDirectionRestrictions(Directions.Both);
 	    }
 
 
@@ -781,23 +781,23 @@ namespace QuantAnalyzer.Stats.Metrics
             for (int i = 0; i < ranges.Count; i++) {
                 OOSRange range = ranges[i];
 
-                // Sample type 10 keeps a stagnation inside the in-sample part: if it starts before
-                // this range ends and reaches into it, it is cut at the range start.
-                if (sampleType == 10 && startTime < range.dateTo) {
+                // The in-sample type keeps a stagnation inside the in-sample part: if it starts
+                // before this range ends and reaches into it, it is cut at the range start.
+                if (sampleType == SampleTypes.InSample && startTime < range.dateTo) {
                     if (endTime <= range.dateFrom) {
                         break; // no correction needed
                     } else {
                         endTime = range.dateFrom;
                         break;
                     }
-                } else if (sampleType == 20 && startTime >= range.dateFrom && startTime <= range.dateTo) {
+                } else if (sampleType == SampleTypes.OutOfSample && startTime >= range.dateFrom && startTime <= range.dateTo) {
                     if (endTime <= range.dateTo) {
                         break; // no correction needed
                     } else {
                         endTime = range.dateTo;
                         break;
                     }
-                } else if (sampleType == 20 && startTime < range.dateFrom && i > 0) {
+                } else if (sampleType == SampleTypes.OutOfSample && startTime < range.dateFrom && i > 0) {
                     endTime = ranges[i - 1].dateTo;
                     break;
                 }
@@ -877,12 +877,12 @@ namespace QuantAnalyzer.Stats.Metrics
 	    public Symmetry() : base(L.t("Symmetry"), "Decimal2Pct", ValueTypes.Maximize, 0, 0, 100) {
 		    setTooltip(L.t("How symmetrical is profit between Long and Short side?"));
 		    setDependencies("NetProfit");
-		    setDirectionRestrictions(0);
+		    setDirectionRestrictions(Directions.Both);
 	    }
 
         public override double compute(SQStats stats, StatsTypeCombination combination, OrdersList ordersList, SettingsMap settings, SQStats statsLong, SQStats statsShort) {
 
-            if (combination.getDirection() == 0 && statsLong != null && statsShort != null) {
+            if (combination.getDirection() == Directions.Both && statsLong != null && statsShort != null) {
                 double longPL = statsLong.getDouble("NetProfit");
                 double shortPL = statsShort.getDouble("NetProfit");
 
@@ -939,7 +939,7 @@ namespace QuantAnalyzer.Stats.Metrics
 
     public class TotalTradingDays : DatabankColumn {
 	    public TotalTradingDays() : base(L.t("Total Trading Days"), "Integer", ValueTypes.Minimize, 0, 10, 1000) {
-		    setPLTypeRestrictions(10);
+		    setPLTypeRestrictions(PlTypes.Money);
 	    }
 
         public override double compute(SQStats stats, StatsTypeCombination combination, OrdersList ordersList, SettingsMap settings, SQStats statsLong, SQStats statsShort) {
@@ -1117,12 +1117,12 @@ namespace QuantAnalyzer.Stats.Metrics
 	    public TradesSymmetry() : base(L.t("Trades Symmetry"), "Decimal2Pct", ValueTypes.Maximize, 0, 0, 100) {
 		    setTooltip(L.t("How symmetrical is number oftrades between Long and Short side?"));
 		    setDependencies("NumberOfTrades");
-		    setDirectionRestrictions(0);
+		    setDirectionRestrictions(Directions.Both);
 	    }
 
         public override double compute(SQStats stats, StatsTypeCombination combination, OrdersList ordersList, SettingsMap settings, SQStats statsLong, SQStats statsShort) {
 
-            if (combination.getDirection() == 0 && statsLong != null && statsShort != null) {
+            if (combination.getDirection() == Directions.Both && statsLong != null && statsShort != null) {
                 double longTrades = statsLong.getDouble("NumberOfTrades");
                 double shortTrades = statsShort.getDouble("NumberOfTrades");
 

@@ -15,13 +15,13 @@ namespace QuantAnalyzer.Stats.Metrics
             setTooltip(L.t("How symmetrical is profit between Long and Short side? The difference of NSymmetry from Symmetry is that if one side is in profit and other in loss it returns -1 instead of 0."));
             setDependencies("NetProfit");
             // Only applies to results that combine both directions.
-            setDirectionRestrictions(0x00); // only for both direction results
+            setDirectionRestrictions(Directions.Both); // only for both direction results
         }
 
         public override double compute(SQStats stats, StatsTypeCombination combination, OrdersList ordersList, SettingsMap settings, SQStats statsLong, SQStats statsShort)
         {
             // Without both the long and short stats the result is 0.
-            if (combination.getDirection() == 0 && (statsLong != null) && (statsShort != null))
+            if (combination.getDirection() == Directions.Both && (statsLong != null) && (statsShort != null))
             {
                 double longPL = statsLong.getDouble("NetProfit");
                 double shortPL = statsShort.getDouble("NetProfit");
