@@ -18,10 +18,10 @@ namespace QuantAnalyzer.Stats.Metrics
         /// </summary>
         public override double compute(SQStats stats, StatsTypeCombination combination, OrdersList ordersList, SettingsMap settings, SQStats statsLong, SQStats statsShort)
         {
-            int totalTradingDays = stats.getInt("NumberOfTrades");
-            int numberOfTrades = stats.getInt("TotalTradingDays");
+            int numberOfTrades = stats.getInt("NumberOfTrades");
+            int totalTradingDays = stats.getInt("TotalTradingDays");
 
-            return round2(safeDivide(totalTradingDays, numberOfTrades));
+            return round2(safeDivide(numberOfTrades, totalTradingDays));
         }
     }
 }

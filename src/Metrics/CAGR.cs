@@ -34,7 +34,7 @@ namespace QuantAnalyzer.Stats.Metrics
             double yearsPower = 1.0 / totalTradingYears;
             double powY = Math.Pow(ret, yearsPower);
 
-            double final = ((double)powY - 1) * 100.0;
+            double final = (powY - 1) * 100.0;
 
             return round2(final);
         }

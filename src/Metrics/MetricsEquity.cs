@@ -400,7 +400,7 @@ namespace QuantAnalyzer.Stats.Metrics
                 return 0;
             }
 
-            sqn100Avg /= (double) sqn100Iterations;
+            sqn100Avg /= sqn100Iterations;
 
             return sqn100Avg;
         }
@@ -850,7 +850,7 @@ namespace QuantAnalyzer.Stats.Metrics
                 result += Math.Pow(1 * pl - mean, 2);
             }
 
-            return (double) Math.Sqrt(result / (toIndex - fromIndex));
+            return Math.Sqrt(result / (toIndex - fromIndex));
         }
 
     }
@@ -1192,7 +1192,7 @@ namespace QuantAnalyzer.Stats.Metrics
 
             // Years are grouped as runs of consecutive orders with the same close year, so the
             // list is expected in time order.
-            int tradingYearFromSystemRobot;
+            int closeYear;
 
             int year = -1;
 
@@ -1212,14 +1212,14 @@ namespace QuantAnalyzer.Stats.Metrics
                     continue;
                 }
 
-                tradingYearFromSystemRobot = SQTime.getYear(order.CloseTime);
+                closeYear = SQTime.getYear(order.CloseTime);
 
-                if(tradingYearFromSystemRobot != year) {
+                if(closeYear != year) {
                     // new year
                     if(minimalProfit > yearPL && year != -1) {
                         minimalProfit = yearPL;
                     }
-                    year = tradingYearFromSystemRobot;
+                    year = closeYear;
                     yearPL = pl;
                 } else {
                     yearPL += pl;
