@@ -63,14 +63,14 @@ namespace QuantAnalyzer.Stats.Overview
                 return;
             }
 
-            String stlyle = "table.problems { width: 100%; background-color: #e0e2e3; color: #C00000; border: 1px solid #C00000;}\n" +
+            String style = "table.problems { width: 100%; background-color: #e0e2e3; color: #C00000; border: 1px solid #C00000;}\n" +
                             "table.problems td { padding: 5px 5px 5px 30px; text-align: left; background-color: white; height: 15px; font-size: 11px;}\n" +
                             "table.problems th { padding: 5px 5px 5px 10px; text-align: left; background-color: white; color: #606060; font-weight: normal; font-size: 11px;}\n" +
                             "table.problems td.name {white-space: nowrap;}\n" +
                             ".problems h1 {color: #C00000; border-bottom: 0px;}";
             // The extra CSS is spliced in just before the closing style tag, so the template must
             // contain "</style>" for the table to be styled.
-            template = template.Replace("</style>", stlyle + "\n</style>");
+            template = template.Replace("</style>", style + "\n</style>");
 
 
             StringBuilder problemsTemplate = new StringBuilder("<div class=\"problems\">");
@@ -99,14 +99,14 @@ namespace QuantAnalyzer.Stats.Overview
         {
             StringBuilder tableBody = new StringBuilder("");
 
-            printProblem(1,   problems, tableBody);
-            printProblem(2,   problems, tableBody);
-            printProblem(4,   problems, tableBody);
-            printProblem(8,   problems, tableBody);
-            printProblem(16,  problems, tableBody);
-            printProblem(32,  problems, tableBody);
-            printProblem(64,  problems, tableBody);
-            printProblem(256, problems, tableBody);
+            printProblem(BadStrategyException.ReasonNoTrades, problems, tableBody);
+            printProblem(BadStrategyException.ReasonTooLittleTrades, problems, tableBody);
+            printProblem(BadStrategyException.ReasonZeroPLTrades, problems, tableBody);
+            printProblem(BadStrategyException.ReasonTooShortTrades, problems, tableBody);
+            printProblem(BadStrategyException.ReasonZeroDurationTrades, problems, tableBody);
+            printProblem(BadStrategyException.ReasonTooManyOpenTrades, problems, tableBody);
+            printProblem(BadStrategyException.ReasonTooLongTrade, problems, tableBody);
+            printProblem(BadStrategyException.ReasonNoFilledTrades, problems, tableBody);
 
             return tableBody.ToString();
         }
@@ -129,8 +129,8 @@ namespace QuantAnalyzer.Stats.Overview
 		// every placeholder below then shows NA.
 		Result r = null;
 		SQStats big = null;
-		SQStats s1 = null;
-		SQStats s2 = null;
+		SQStats pipsStats = null;
+		SQStats percentStats = null;
 
 		if (strategyResult != null)
 		{
@@ -141,10 +141,10 @@ namespace QuantAnalyzer.Stats.Overview
 				try
 				{
 					// Stats are fetched per PL type: the combination's own for the main figures,
-					// 30 for the pips figure and 20 for the percentage figures.
+					// pips for the pips figure and percent for the percentage figures.
 					big = r.stats(combination.getDirection(), combination.getPLType(), combination.getSampleType());
-					s1 = r.stats(combination.getDirection(), (sbyte)30, combination.getSampleType());
-					s2 = r.stats(combination.getDirection(), (sbyte)20, combination.getSampleType());
+					pipsStats = r.stats(combination.getDirection(), PlTypes.Pips, combination.getSampleType());
+					percentStats = r.stats(combination.getDirection(), PlTypes.Percent, combination.getSampleType());
 				}
 				catch (Exception e)
 				{
@@ -158,30 +158,30 @@ namespace QuantAnalyzer.Stats.Overview
 			}
 		}
 
-		// With PL type 30 the big value gets an extra "small" style class.
-		String bigValueStyle = combination.getPLType() == 30 ? " small" : "";
+		// In pips the big value gets an extra "small" style class.
+		String bigValueStyle = combination.getPLType() == PlTypes.Pips ? " small" : "";
 		replace("Big", "TOTAL PROFIT", big == null ? NA : d2WithPlType(big.getDouble("NetProfit"), combination.getPLType()), big == null ? null : big.getDouble("NetProfit") > 0 ? "positiveNum" + bigValueStyle : "negativeNum" + bigValueStyle);
 
-		// When the headline is in type 10, the second tile shows type 30; for any other type it
-		// shows type 10 instead.
-		if (combination.getPLType() == 10)
+		// When the headline is in money, the second tile shows pips; for any other type it
+		// shows money instead.
+		if (combination.getPLType() == PlTypes.Money)
 		{
-			replace("Small1", "PROFIT IN PIPS", s1 == null ? NA : d2WithPlType(s1.getDouble("NetProfit"), 30), s1 == null ? null : s1.getDouble("NetProfit") > 0 ? "positiveNum" : "negativeNum");
+			replace("Small1", "PROFIT IN PIPS", pipsStats == null ? NA : d2WithPlType(pipsStats.getDouble("NetProfit"), PlTypes.Pips), pipsStats == null ? null : pipsStats.getDouble("NetProfit") > 0 ? "positiveNum" : "negativeNum");
 		} else
 		{
 			SQStats tmpStats = null; //stats with money type
 			if (r != null)
 			{
-				// This repeats the type-10 lookup outside the try block, so a missing-stats error
+				// This repeats the money lookup outside the try block, so a missing-stats error
 				// here is not caught.
-				tmpStats = r.stats(combination.getDirection(), (sbyte)10, combination.getSampleType());
+				tmpStats = r.stats(combination.getDirection(), PlTypes.Money, combination.getSampleType());
 			}
-			replace("Small1", "PROFIT IN MONEY", tmpStats == null ? NA : d2WithPlType(tmpStats.getDouble("NetProfit"), 10), tmpStats == null ? null : tmpStats.getDouble("NetProfit") > 0 ? "positiveNum" : "negativeNum");
+			replace("Small1", "PROFIT IN MONEY", tmpStats == null ? NA : d2WithPlType(tmpStats.getDouble("NetProfit"), PlTypes.Money), tmpStats == null ? null : tmpStats.getDouble("NetProfit") > 0 ? "positiveNum" : "negativeNum");
 		}
 
 		replace("Small2", "YEARLY AVG PROFIT", big == null ? NA : d2WithPlType(big.getDouble("AvgProfitPerYear"), combination.getPLType()), big == null ? null : big.getDouble("AvgProfitPerYear") > 0 ? "positiveNum" : "negativeNum");
-		replace("Small3", "YEARLY AVG % RETURN", s2 == null ? NA : d2WithPlType(s2.getDouble("AvgProfitPerYear"), 20), s2 == null ? null : s2.getDouble("AvgProfitPerYear") > 0 ? "positiveNum" : "negativeNum");
-		replace("Small4", "CAGR", big == null ? NA : d2WithPlType(big.getDouble("CAGR"), 20), big == null ? null : big.getDouble("CAGR") > 0 ? "positiveNum" : "negativeNum");
+		replace("Small3", "YEARLY AVG % RETURN", percentStats == null ? NA : d2WithPlType(percentStats.getDouble("AvgProfitPerYear"), PlTypes.Percent), percentStats == null ? null : percentStats.getDouble("AvgProfitPerYear") > 0 ? "positiveNum" : "negativeNum");
+		replace("Small4", "CAGR", big == null ? NA : d2WithPlType(big.getDouble("CAGR"), PlTypes.Percent), big == null ? null : big.getDouble("CAGR") > 0 ? "positiveNum" : "negativeNum");
 
 		//left stats
 		replace("1_1", "# OF TRADES", big == null ? NA : big.getInt("NumberOfTrades").ToString());
@@ -193,17 +193,17 @@ namespace QuantAnalyzer.Stats.Overview
 		//middle stats
 		String drawdownValueIndex = "Drawdown";
 
-		// The drawdown key follows the PL type: 20 uses the percentage, 30 uses pips, and anything
-		// else uses the plain value.
-		if (combination.getPLType() == 20)
+		// The drawdown key follows the PL type: percent uses the percentage, pips uses pips, and
+		// anything else uses the plain value.
+		if (combination.getPLType() == PlTypes.Percent)
 		{
 			drawdownValueIndex = "DrawdownPct";
-		} else if (combination.getPLType() == 30)
+		} else if (combination.getPLType() == PlTypes.Pips)
 		{
 			drawdownValueIndex = "DrawdownPips";
 		}
 		replace("2_1", "DRAWDOWN", big == null ? NA : d2WithPlType(big.getDouble(drawdownValueIndex), combination.getPLType()));
-		replace("2_2", "% DRAWDOWN", big == null ? NA : d2WithPlType(big.getDouble("DrawdownPct"), 20));
+		replace("2_2", "% DRAWDOWN", big == null ? NA : d2WithPlType(big.getDouble("DrawdownPct"), PlTypes.Percent));
 		replace("2_3", "DAILY AVG PROFIT", big == null ? NA : d2WithPlType(big.getDouble("AvgProfitPerDay"), combination.getPLType()));
 		replace("2_4", "MONTHLY AVG PROFIT", big == null ? NA : d2WithPlType(big.getDouble("AvgProfitPerMonth"), combination.getPLType()));
 		replace("2_5", "AVERAGE TRADE", big == null ? NA : d2WithPlType(big.getDouble("AvgTrade"), combination.getPLType()));
@@ -233,7 +233,7 @@ namespace QuantAnalyzer.Stats.Overview
 		// Exposure is read with a default of 0 in case the stats lack that key.
 		replace("S3_3", "Exposure", big == null ? NA : d2(big.getDouble("Exposure", 0)) + " %");
 		replace("S4_1", "Stagnation in Days", big == null ? NA : big.getInt("Stagnation") + "");
-		replace("S4_2", "Stagnation in %", big == null ? NA : d2WithPlType(big.getDouble("StagnationPct"), 20));
+		replace("S4_2", "Stagnation in %", big == null ? NA : d2WithPlType(big.getDouble("StagnationPct"), PlTypes.Percent));
 		// Empty label and value blank out a template slot that has no statistic.
 		replace("S4_3", "", "");
 

@@ -66,11 +66,11 @@ namespace QuantAnalyzer.Stats.Overview
                 return;
             }
 
-            String stlyle = "table.portfolio { width: 100%; background-color: #e0e2e3; color: #606060}\n" +
+            String style = "table.portfolio { width: 100%; background-color: #e0e2e3; color: #606060}\n" +
                             "table.portfolio td { padding: 5px 5px 5px 10px; text-align: right; background-color: white; height: 15px; font-size: 11px;}\n" +
                             "table.portfolio th { padding: 5px 5px 5px 10px; text-align: center; background-color: #eeeeee; font-size: 11px;}\n" +
                             "table.portfolio td.name {white-space: nowrap;}";
-            template = template.Replace("</style>", stlyle + "\n</style>");
+            template = template.Replace("</style>", style + "\n</style>");
 
             StringBuilder portfolioTable = new StringBuilder("<div class=\"performance\">");
             portfolioTable.Append("<h1>Symbols/Strategies in Portfolio</h1>");
@@ -120,9 +120,9 @@ namespace QuantAnalyzer.Stats.Overview
 	    sbyte plType = combination.getPLType();
 	    foreach ( string symbol in symbols )
 	    {
-		// Sample type 127 is used here in place of the combination's sample type. A missing
+		// The full sample is used here in place of the combination's sample type. A missing
 		// sub-result or missing stats throws, and nothing catches it.
-		SQStats stats = strategyResult.subResult(symbol).stats(combination.getDirection(), plType, (sbyte)127);
+		SQStats stats = strategyResult.subResult(symbol).stats(combination.getDirection(), plType, SampleTypes.FullSample);
 
 		result.Append("<tr>");
 		result.Append("<td class=\"name\">");
@@ -148,7 +148,7 @@ namespace QuantAnalyzer.Stats.Overview
 	    }
 
 	    // The Portfolio total row is always printed, even when the symbol rows are suppressed.
-	    SQStats pfStats = strategyResult.subResult("Portfolio").stats(combination.getDirection(), plType, (sbyte)127);
+	    SQStats pfStats = strategyResult.subResult("Portfolio").stats(combination.getDirection(), plType, SampleTypes.FullSample);
             result.Append("<tr>");
             result.Append("<td class=\"name\"><strong>Portfolio</strong></td>");
 	    result.Append("<td class=\"name\">");
