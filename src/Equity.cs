@@ -17,9 +17,9 @@ namespace QuantAnalyzer.Stats
 
 		public void print(EquityChart chart, OrdersList orders, ResultsGroup resultsGroup, string xaxis, string resultkey, sbyte direction, sbyte sampleType, string equityType)
 		{
-			// Only the combined view (direction 0, sample type 127) gets an overlay; any other
+			// Only the combined view (both directions, full sample) gets an overlay; any other
 			// combination returns without drawing.
-			if (direction != 0 || sampleType != 127)
+			if (direction != Directions.Both || sampleType != SampleTypes.FullSample)
 			{
 				return;
 			}

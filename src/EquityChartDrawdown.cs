@@ -63,9 +63,9 @@ namespace QuantAnalyzer.Stats
                     {
                         order = orders.get(i);
 
-                        // 30 tracks drawdown in pips, 20 as a percent of peak, and any other value
-                        // in money.
-                        if(type == 30)
+                        // Pips track drawdown in pips, percent as a percent of peak, and any other
+                        // value in money.
+                        if(type == PlTypes.Pips)
                         {
                             InitialEquity += order.PipsPL;
 
@@ -73,7 +73,7 @@ namespace QuantAnalyzer.Stats
 
 
                         }
-                        else if(type == 20)
+                        else if(type == PlTypes.Percent)
                         {
                             InitialEquity += order.PL;
 

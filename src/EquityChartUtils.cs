@@ -18,8 +18,8 @@ namespace QuantAnalyzer.Stats
         {
             if (xAxisType.Equals("time"))
             {
-                // range[0] and range[1] are the first and last chart times in ms; both are 0 when
-                // there are no orders.
+                // range[0] and range[1] are the first and last chart times; both are 0 when there
+                // are no orders.
                 long[] range = dateRange(orders);
                 return generateDailyDataset(orders, range[0], range[1]);
             }
@@ -172,10 +172,8 @@ namespace QuantAnalyzer.Stats
                 transactions.Add(new Tuple<long, double>(t, equity));
             }
             long time1 = SQTime.getDateInSeconds(msFrom);
-            int a = 0;
             do
             {
-                a++;
                 if (transactions.Any(m => m.Item1 == time1))
                 {
                     // FindLastIndex picks the last trade of the day, so the day shows its closing
@@ -223,8 +221,8 @@ namespace QuantAnalyzer.Stats
         public static List<MainChartDataset> generatePortfolioDatasets(ResultsGroup resultsGroup, sbyte direction, String special)
         {
             List<MainChartDataset> evolutionCharts = new List<MainChartDataset>();
-            // 127 is passed as the third filter argument for every key.
-            OrdersList orderList = resultsGroup.orders().filter("Portfolio", direction, (sbyte)127, true);
+            // The full sample is taken for every key.
+            OrdersList orderList = resultsGroup.orders().filter("Portfolio", direction, SampleTypes.FullSample, true);
             long[] range = dateRange(orderList);
             if (special.Equals("") || special.Equals("Portfolio+only"))
             {
@@ -241,7 +239,7 @@ namespace QuantAnalyzer.Stats
                     // are not charted as parts.
                     if (!key.Equals("Portfolio") && !key.Equals("CrossCheck_HigherPrecision") && !key.StartsWith("WF:"))
                     {
-                        orderList = resultsGroup.orders().filter(key, direction, (sbyte)127, true);
+                        orderList = resultsGroup.orders().filter(key, direction, SampleTypes.FullSample, true);
                         MainChartDataset dataset = generateDailyDataset(orderList, range[0], range[1]);
                         dataset.name = (key);
                         dataset.title = (key);
@@ -255,7 +253,7 @@ namespace QuantAnalyzer.Stats
         public static List<MainChartDataset> generatePortfolioDatasets(ResultsGroup resultsGroup, sbyte direction, String special, String xAxisType)
         {
             List<MainChartDataset> evolutionCharts = new List<MainChartDataset>();
-            OrdersList orderList = resultsGroup.orders().filter("Portfolio", direction, (sbyte)127, true);
+            OrdersList orderList = resultsGroup.orders().filter("Portfolio", direction, SampleTypes.FullSample, true);
             long[] range = dateRange(orderList);
             if (special.Equals("") || special.Equals("Portfolio+only"))
             {
@@ -279,7 +277,7 @@ namespace QuantAnalyzer.Stats
                 {
                     if (!key.Equals("Portfolio") && !key.Equals("CrossCheck_HigherPrecision") && !key.StartsWith("WF:"))
                     {
-                        orderList = resultsGroup.orders().filter(key, direction, (sbyte)127, true);
+                        orderList = resultsGroup.orders().filter(key, direction, SampleTypes.FullSample, true);
                         // When only parts are shown, each part uses its own date range instead of
                         // the portfolio's.
                         if (special.Equals("Portfolio+parts+only"))

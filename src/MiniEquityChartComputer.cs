@@ -39,8 +39,8 @@ namespace QuantAnalyzer.Stats
 		/// </summary>
 		public static void computeForResult(ResultsGroup resultsGroup, string resultKey)
 		{
-			string specialValueKey = getSpecialValuesKey(resultsGroup, resultKey, 127);
-			string value = computeMiniEquity(resultsGroup, resultKey, 127);
+			string specialValueKey = getSpecialValuesKey(resultsGroup, resultKey, SampleTypes.FullSample);
+			string value = computeMiniEquity(resultsGroup, resultKey, SampleTypes.FullSample);
 			resultsGroup.getspecialValues().setString(specialValueKey, value);
 		}
 
@@ -67,11 +67,11 @@ namespace QuantAnalyzer.Stats
 			// Each character that is not alphanumeric or a space becomes "__", then each run of
 			// whitespace becomes "_". For example, "EUR/USD H1" becomes "EUR__USD_H1".
 			resultKey = correctResultKey(resultKey);
-			if (sampleType == 10)
+			if (sampleType == SampleTypes.InSample)
 			{
 				key.Append(KEY_ST_IS);
 			}
-			else if (sampleType == 20)
+			else if (sampleType == SampleTypes.OutOfSample)
 			{
 				key.Append(KEY_ST_OOS);
 			}
@@ -96,7 +96,7 @@ namespace QuantAnalyzer.Stats
 					resultKey = results.getMainResultKey();
 				}
 
-				OrdersList orders = results.orders().filter(resultKey, 0, sampleType, true);
+				OrdersList orders = results.orders().filter(resultKey, Directions.Both, sampleType, true);
 
 				MainChartDataset dataset = EquityChartUtils.generateTradeDataset(orders);
 

@@ -82,9 +82,9 @@ namespace QuantAnalyzer.Stats
 		{
 			switch (type)
 			{
-				case 10:
+				case SampleTypes.InSample:
 					return TYPE_IS;
-				// Only code 10 means in-sample. Every other code is treated as out-of-sample.
+				// Every other code is treated as out-of-sample.
 				default:
 					return TYPE_OOS;
 			}

@@ -60,7 +60,7 @@ namespace QuantAnalyzer.Stats {
 				writer.WritePropertyName("backgroundColor");
 				writer.WriteStartArray();
 				for (int i = 0; i < sections.Count; i++) {
-					Section section = (Section)sections[i];
+					Section section = sections[i];
 					writer.WriteValue(section.color);
 				}
 				writer.WriteEndArray();
@@ -72,7 +72,7 @@ namespace QuantAnalyzer.Stats {
 				writer.WritePropertyName("labels");
 				writer.WriteStartArray();
 				for (int i = 0; i < this.sections.Count; i++) {
-					Section section = (Section)sections[i];
+					Section section = sections[i];
 					// Labels have commas swapped for dots too, so a label such as "a,b" comes out
 					// as "a.b".
 					writer.WriteValue(section.label.Replace(',', '.'));

@@ -116,10 +116,10 @@ namespace QuantAnalyzer.Stats {
 			from = getCorrectPeriod(from, correlationPeriod);
 			dateFrom = new SQTimeOld(from);
 			do {
-				dateTo.@set(dateFrom.getMilis());
+				dateTo.set(dateFrom.getMilis());
 				increasePeriod(dateTo, correlationPeriod);
 				timePeriods.Add(new TimePeriod(dateFrom.getMilis(), dateTo.getMilis()));
-				dateFrom.@set(dateTo.getMilis());
+				dateFrom.set(dateTo.getMilis());
 			} while (dateFrom.getMilis() <= to);
 			return timePeriods;
 		}

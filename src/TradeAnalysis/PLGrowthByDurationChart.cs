@@ -41,7 +41,7 @@ namespace QuantAnalyzer.Stats.TradeAnalysis {
 
             List<double[]> data = computeData(orders,plType);
             for(int i=0;i<data.Count;i++){
-                double[] stat =(double[]) data[i];
+                double[] stat = data[i];
                 // Zero P/L is plotted with the winners.
                 if(stat[1]<0){
                     // The duration is truncated to a long for the x axis, which is shown as a

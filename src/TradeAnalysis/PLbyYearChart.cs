@@ -20,11 +20,10 @@ namespace QuantAnalyzer.Stats.TradeAnalysis {
             if (orders == null) {
                 return chart;
             }
-            // Codes 10 and 30 pick the money and pips titles; any other plType is titled as
-            // percent.
-            if (plType == 10) {
+            // Money and pips have their own titles; any other plType is titled as percent.
+            if (plType == PlTypes.Money) {
                 chart.xAxisTitle = L.t("PL in money by Year");
-            }else if (plType == 30) {
+            }else if (plType == PlTypes.Pips) {
                 chart.xAxisTitle = L.t("PL in pips by Year");
             }else{
                 chart.xAxisTitle = L.t("PL in % by Year");
