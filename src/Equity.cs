@@ -11,8 +11,8 @@ namespace QuantAnalyzer.Stats
 	/// </summary>
 	public class Equity
 	{
-		private long msFrom;
-		private long msTo;
+		private long timeFrom;
+		private long timeTo;
 		private int daysCount;
 
 		public void print(EquityChart chart, OrdersList orders, ResultsGroup resultsGroup, string xaxis, string resultkey, sbyte direction, sbyte sampleType, string equityType)
@@ -142,8 +142,8 @@ namespace QuantAnalyzer.Stats
 			}
 
 			// Days without trades repeat the previous point, and days before the first trade plot
-			// 0. The loop runs at least once, even if msTo is before msFrom.
-			long dateX = SQTime.getDateInSeconds(msFrom);
+			// 0. The loop runs at least once, even if timeTo is before timeFrom.
+			long dateX = SQTime.getDateInSeconds(timeFrom);
 			double profitLast = 0;
 
 			do
@@ -170,7 +170,7 @@ namespace QuantAnalyzer.Stats
 				}
 
 				dateX = SQTime.addDays(dateX, 1);
-			} while (dateX <= msTo);
+			} while (dateX <= timeTo);
 		}
 
 
@@ -269,7 +269,7 @@ namespace QuantAnalyzer.Stats
 
 		private void dailyEquityByTime(MainChartDataset dataset, Hashtable map)
 		{
-			long dateX = SQTime.getDateInSeconds(msFrom);
+			long dateX = SQTime.getDateInSeconds(timeFrom);
 			// min carries the last real equity forward over days stored as double.MaxValue.
 			double min = double.MaxValue;
 
@@ -303,7 +303,7 @@ namespace QuantAnalyzer.Stats
 				}
 
 				dateX = SQTime.addDays(dateX, 1);
-			} while (dateX <= msTo);
+			} while (dateX <= timeTo);
 		}
 
 		/// <summary>
@@ -318,10 +318,10 @@ namespace QuantAnalyzer.Stats
 				throw new Exception("Cannot get start-end time for computing daily equity.");
 			}
 			MainChartDataset dataset = datasets[0];
-			msFrom = dataset.xVals[0];
-			msTo = dataset.xVals[dataset.xVals.Length - 1];
+			timeFrom = dataset.xVals[0];
+			timeTo = dataset.xVals[dataset.xVals.Length - 1];
 
-			daysCount = EquityChartUtils.getDaysBetween(msFrom, msTo);
+			daysCount = EquityChartUtils.getDaysBetween(timeFrom, timeTo);
 		}
 	}
 }

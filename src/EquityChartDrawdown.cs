@@ -57,7 +57,7 @@ namespace QuantAnalyzer.Stats
                     double peak;
                     // Starting capital comes from the part's settings, with 10000 used when it is
                     // absent.
-                    double InitialEquity = peak = settings.getDouble(settings.get("MoneyManagement.InitialCapital"), 10000);
+                    double equity = peak = settings.getDouble(settings.get("MoneyManagement.InitialCapital"), 10000);
                     double dd;
                     for (int i = 0; i < orders.size(); i++)
                     {
@@ -67,24 +67,24 @@ namespace QuantAnalyzer.Stats
                         // value in money.
                         if(type == PlTypes.Pips)
                         {
-                            InitialEquity += order.PipsPL;
+                            equity += order.PipsPL;
 
-                            dd = specialSubtraction(peak, InitialEquity);
+                            dd = specialSubtraction(peak, equity);
 
 
                         }
                         else if(type == PlTypes.Percent)
                         {
-                            InitialEquity += order.PL;
+                            equity += order.PL;
 
-                            dd = specialSubtraction(peak, InitialEquity);
+                            dd = specialSubtraction(peak, equity);
                             dd = getPercentageDD(dd, peak);
                         }
                         else
                         {
-                            InitialEquity += order.PL;
+                            equity += order.PL;
 
-                            dd = specialSubtraction(peak, InitialEquity);
+                            dd = specialSubtraction(peak, equity);
                         }
 
 
@@ -99,9 +99,9 @@ namespace QuantAnalyzer.Stats
 
                         // The peak is raised only after the point is written, so a new high plots
                         // as 0.
-                        if (InitialEquity > peak)
+                        if (equity > peak)
                         {
-                            peak = InitialEquity;
+                            peak = equity;
                         }
 
                         

@@ -88,9 +88,9 @@ namespace QuantAnalyzer.Stats
         /// Daily curve starting from initial capital. Each day takes the equity of the last trade
         /// closed that day, and days without trades repeat the previous value.
         /// </summary>
-        private static MainChartDataset generateDailyDataset(OrdersList orders, long msFrom, long msTo, double initial_capital)
+        private static MainChartDataset generateDailyDataset(OrdersList orders, long timeFrom, long timeTo, double initial_capital)
         {
-            MainChartDataset chartDataset = new MainChartDataset(getDaysBetween(msFrom, msTo));
+            MainChartDataset chartDataset = new MainChartDataset(getDaysBetween(timeFrom, timeTo));
 
             double equity = initial_capital;
 
@@ -102,7 +102,7 @@ namespace QuantAnalyzer.Stats
             List<Tuple<long, double>> transactions = new List<Tuple<long, double>>();
             // The start day is seeded with the capital so that later empty days always have a
             // value to repeat.
-            transactions.Add(new Tuple<long, double>(SQTime.getDateInSeconds(msFrom), initial_capital));
+            transactions.Add(new Tuple<long, double>(SQTime.getDateInSeconds(timeFrom), initial_capital));
             for (int i = 1; i < orders.size() + 1; i++)
             {
                 Order order = orders.get(i - 1);
@@ -110,9 +110,9 @@ namespace QuantAnalyzer.Stats
                 long t = SQTime.getDateInSeconds(order.CloseTime);
                 transactions.Add(new Tuple<long, double>(t, equity));
             }
-            long time = SQTime.getDateInSeconds(msFrom);
+            long time = SQTime.getDateInSeconds(timeFrom);
 
-            while (time < msTo)
+            while (time < timeTo)
             {
                 if (transactions.Any(m => m.Item1 == time))
                 {
@@ -136,15 +136,15 @@ namespace QuantAnalyzer.Stats
         }
 
         /// <summary>
-        /// Daily cumulative PL from zero for the range msFrom..msTo inclusive. Days before the
+        /// Daily cumulative PL from zero for the range timeFrom..timeTo inclusive. Days before the
         /// first trade are plotted as 0.
         /// </summary>
-        private static MainChartDataset generateDailyDataset(OrdersList orders, long msFrom, long msTo)
+        private static MainChartDataset generateDailyDataset(OrdersList orders, long timeFrom, long timeTo)
         {
             double equity = 0;
             if (orders.isEmpty())
             {
-                return new MainChartDataset(getDaysBetween(msFrom, msTo));
+                return new MainChartDataset(getDaysBetween(timeFrom, timeTo));
             }
             // A single trade is drawn as two equal points, its close day and the next day, to form
             // a flat line.
@@ -161,7 +161,7 @@ namespace QuantAnalyzer.Stats
 
                 return chartDataset;
             }
-            MainChartDataset chartDataset1 = new MainChartDataset(getDaysBetween(msFrom, msTo));
+            MainChartDataset chartDataset1 = new MainChartDataset(getDaysBetween(timeFrom, timeTo));
 
             List<Tuple<long, double>> transactions = new List<Tuple<long, double>>();
             for (int i = 0; i < orders.size(); i++)
@@ -171,7 +171,7 @@ namespace QuantAnalyzer.Stats
                 long t = SQTime.getDateInSeconds(order.CloseTime);
                 transactions.Add(new Tuple<long, double>(t, equity));
             }
-            long time1 = SQTime.getDateInSeconds(msFrom);
+            long time1 = SQTime.getDateInSeconds(timeFrom);
             do
             {
                 if (transactions.Any(m => m.Item1 == time1))
@@ -192,24 +192,24 @@ namespace QuantAnalyzer.Stats
                     }
                 }
                 time1 = SQTime.addDays(time1, 1);
-            } while (time1 <= msTo);
+            } while (time1 <= timeTo);
 
             return chartDataset1;
         }
 
         /// <summary>
-        /// Counts days from the day containing msFrom up to msTo, and is always at least 1. For
+        /// Counts days from the day containing timeFrom up to timeTo, and is always at least 1. For
         /// example, from day D to D+2 it returns 3.
         /// </summary>
-        public static int getDaysBetween(long msFrom, long msTo)
+        public static int getDaysBetween(long timeFrom, long timeTo)
         {
             int i = 0;
-            long date = SQTime.getDateInSeconds(msFrom);
+            long date = SQTime.getDateInSeconds(timeFrom);
             do
             {
                 i++;
                 date = SQTime.addDays(date, 1);
-            } while (date <= msTo);
+            } while (date <= timeTo);
             return i;
         }
 
