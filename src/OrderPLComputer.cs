@@ -13,33 +13,33 @@ namespace QuantAnalyzer.Stats
 			this.init(orders, settings, symbolsMap);
 			// Starting capital defaults to 10000; commission and swap are added to PL unless the
 			// setting is false.
-			double num = settings.getDouble(settings.get("MoneyManagement.InitialCapital"), 10000.0);
-			bool @bool = settings.getBoolean(settings.get("AddCommissionSwapToPL"), true);
-			float num2 = 0f;
-			InstrumentInfo instrumentInfo = symbolsMap.getDefaultInstrumentInfo();
+			double accountBalance = settings.getDouble(settings.get("MoneyManagement.InitialCapital"), 10000.0);
+			bool addCommSwapToPL = settings.getBoolean(settings.get("AddCommissionSwapToPL"), true);
+			float pctAccountBalance = 0f;
+			InstrumentInfo defaultInstrumentInfo = symbolsMap.getDefaultInstrumentInfo();
 			for (int i = 0; i < orders.size(); i++)
 			{
 				Order order = orders.get(i);
-				InstrumentInfo instrumentInfo2;
-				if (instrumentInfo != null)
+				InstrumentInfo instrumentInfo;
+				if (defaultInstrumentInfo != null)
 				{
-					instrumentInfo2 = instrumentInfo;
+					instrumentInfo = defaultInstrumentInfo;
 				}
 				else
 				{
 					SymbolInfo symbolInfo = BrowserForm.user_settings["tradesBySymbols"] ? symbolsMap.get(order.Symbol) : (BrowserForm.user_settings["tradesByMagicNumbers"] ? symbolsMap.get(order.MagicNumber.ToString()) : symbolsMap.get(order.Comment));
 					if (symbolInfo == null)
 					{
-						instrumentInfo2 = null;
+						instrumentInfo = null;
 					}
 					else
 					{
-						instrumentInfo2 = symbolInfo.InstrumentInfo();
+						instrumentInfo = symbolInfo.InstrumentInfo();
 					}
 				}
-				// Order types 6 and above get no pips PL and do not move the running balance or
-				// cumulative percentage below.
-				if (order.OrderType >= 6)
+				// Balance, credit and rebate rows get no pips PL and do not move the running
+				// balance or cumulative percentage below.
+				if (order.OrderType >= OrderTypes.OP_BALANCE)
 				{
 					order.PipsPL = 0f;
 				}
@@ -53,42 +53,42 @@ namespace QuantAnalyzer.Stats
 				}
 				// The CommSwapApplied flag keeps repeated runs over the same orders from adding
 				// commission and swap twice.
-				if (@bool && !order.CommSwapApplied)
+				if (addCommSwapToPL && !order.CommSwapApplied)
 				{
 					order.PL += Math.Round(Math.Round(order.CommSwap, 2) + Math.Round(order.Commision, 2), 2);
 					order.CommSwapApplied = true;
 				}
 				// Percentage uses the balance before this order; the sign flips below force it to
 				// match the PL sign.
-				order.PctPL = (float)this.getPercentagePL(order.PL, num);
-				if (order.PL > 0.0 && (double)order.PctPL < 0.0)
+				order.PctPL = (float)this.getPercentagePL(order.PL, accountBalance);
+				if (order.PL > 0.0 && order.PctPL < 0.0)
 				{
 					order.PctPL = -order.PctPL;
 				}
-				if (order.PL < 0.0 && (double)order.PctPL > 0.0)
+				if (order.PL < 0.0 && order.PctPL > 0.0)
 				{
 					order.PctPL = -order.PctPL;
 				}
-				if (order.OrderType < 6)
+				if (order.OrderType < OrderTypes.OP_BALANCE)
 				{
-					num += order.PL;
+					accountBalance += order.PL;
 				}
-				order.AccountBalance = num;
-				if (order.OrderType < 6)
+				order.AccountBalance = accountBalance;
+				if (order.OrderType < OrderTypes.OP_BALANCE)
 				{
-					num2 += order.PctPL;
+					pctAccountBalance += order.PctPL;
 				}
-				order.PctAccountBalance = num2;
-				long num3 = order.CloseTime - order.OpenTime;
+				order.PctAccountBalance = pctAccountBalance;
+				long duration = order.CloseTime - order.OpenTime;
 				// Duration is clamped to int.MaxValue so long spans do not wrap negative.
-				order.Duration = (int)((num3 >= 2147483647L) ? 2147483647L : num3);
-				if (instrumentInfo2 != null)
+				order.Duration = (int)((duration >= int.MaxValue) ? int.MaxValue : duration);
+				if (instrumentInfo != null)
 				{
 					// Excursions stay untouched when no instrument info is found for the order.
-					order.MAE = (float)(order.Size * order.PipsMAE * instrumentInfo2.pointValue * instrumentInfo2.tickSize);
-					order.MFE = (float)(order.Size * order.PipsMFE * instrumentInfo2.pointValue * instrumentInfo2.tickSize);
-					order.PctMAE = (float)this.getPercentagePL((double)order.MAE, num);
-					order.PctMFE = (float)this.getPercentagePL((double)order.MFE, num);
+					order.MAE = (float)(order.Size * order.PipsMAE * instrumentInfo.pointValue * instrumentInfo.tickSize);
+					order.MFE = (float)(order.Size * order.PipsMFE * instrumentInfo.pointValue * instrumentInfo.tickSize);
+					order.PctMAE = (float)this.getPercentagePL(order.MAE, accountBalance);
+					order.PctMFE = (float)this.getPercentagePL(order.MFE, accountBalance);
 				}
 			}
 			this.endCompute(orders, settings, symbolsMap);
@@ -98,19 +98,19 @@ namespace QuantAnalyzer.Stats
 			for (int i = 0; i < orders.size(); i++)
 			{
 				Order order = orders.get(i);
-				if (order.OrderType < 6)
+				if (order.OrderType < OrderTypes.OP_BALANCE)
 				{
 					// Counts the enabled grouping options other than filterBalanceOrders; unless
 					// exactly one is on, the whole symbol check stops.
-					byte b = 0;
-					foreach (KeyValuePair<string, bool> keyValuePair in BrowserForm.user_settings)
+					byte groupings = 0;
+					foreach (KeyValuePair<string, bool> setting in BrowserForm.user_settings)
 					{
-						if (!keyValuePair.Key.Equals("filterBalanceOrders"))
+						if (!setting.Key.Equals("filterBalanceOrders"))
 						{
-							b += Convert.ToByte(keyValuePair.Value);
+							groupings += Convert.ToByte(setting.Value);
 						}
 					}
-					if (b > 1 || b <= 0)
+					if (groupings > 1 || groupings <= 0)
 						break;
 						string symbol = BrowserForm.user_settings["tradesBySymbols"] ? order.Symbol : (BrowserForm.user_settings["tradesByMagicNumbers"] ? order.MagicNumber.ToString() : order.Comment);
 						if (!String.IsNullOrWhiteSpace(symbol) && !symbolsMap.contains(symbol))
@@ -150,21 +150,21 @@ namespace QuantAnalyzer.Stats
 			return result;
 		}
 		private void endCompute(OrdersList ordersList, SettingsMap settings, SymbolsMap symbolsMap) {
-			float num = 1f;
-			float num2 = 0f;
-			float num3 = 0f;
+			float growth = 1f;
+			float previousPct = 0f;
+			float cumulativePct = 0f;
 			for (int i = 0; i < ordersList.size(); i++)
 			{
 				Order order = ordersList.get(i);
-				if (order.OrderType < 6)
+				if (order.OrderType < OrderTypes.OP_BALANCE)
 				{
-					// Compounds percentages: num is the growth factor, num3 the cumulative
-					// percent; +10% then +10% gives 10 then 11 (21 total).
-					num3 = ((num = (1f + order.PctPL / 100f) * num) - 1f) * 100f;
-					order.PctPL_TWR = num3 - num2;
-					num2 = num3;
+					// Compounds percentages: growth is the growth factor, cumulativePct the
+					// cumulative percent; +10% then +10% gives 10 then 11 (21 total).
+					cumulativePct = ((growth = (1f + order.PctPL / 100f) * growth) - 1f) * 100f;
+					order.PctPL_TWR = cumulativePct - previousPct;
+					previousPct = cumulativePct;
 					order.PL = SQUtils.round2(order.PL);
-					order.PipsPL = (float)SQUtils.round2((double)order.PipsPL);
+					order.PipsPL = (float)SQUtils.round2(order.PipsPL);
 				}
 			}
 		}
