@@ -10,7 +10,7 @@ namespace QuantAnalyzer.Stats
 	/// </summary>
 	public class DatabankColumn : TableColumn
 	{
-		public sbyte valueType = (-1);
+		public sbyte valueType = -1;
 		private double target;
 		private string[] dependsOn = new string[0];
 		private double avgMin;
@@ -46,8 +46,8 @@ namespace QuantAnalyzer.Stats
 		/// </summary>
 		public virtual CustomCellFormat getCustomFormat(sbyte direction, sbyte plType, sbyte sampleType, string value, ResultsGroup rg) {
 			this.customCellFormat.reset();
-			// Sample type 20 marks the out-of-sample cells with their own background.
-			if (sampleType == 20) {
+			// Out-of-sample cells get their own background.
+			if (sampleType == SampleTypes.OutOfSample) {
 				this.customCellFormat.backgroundStyle = "background-oos";
 			}
 			return this.customCellFormat;
@@ -81,23 +81,22 @@ namespace QuantAnalyzer.Stats
 			this.dependentOnTradingPeriod = dependent;
 		}
 		protected double getPLByStatsType(Order order, StatsTypeCombination combination) {
-			double num;
-			// PL type 10 is money, 20 the time-weighted percentage, 30 pips; any other value
-			// yields 0.
-			if (combination.getPLType() == 10) {
-				num = order.PL;
+			double pl;
+			// Percent is the time-weighted percentage; any other PL type yields 0.
+			if (combination.getPLType() == PlTypes.Money) {
+				pl = order.PL;
 			} else {
-				if (combination.getPLType() == 20) {
-					num = (double)order.PctPL_TWR;
+				if (combination.getPLType() == PlTypes.Percent) {
+					pl = order.PctPL_TWR;
 				} else {
-					if (combination.getPLType() == 30) {
-						num = (double)order.PipsPL;
+					if (combination.getPLType() == PlTypes.Pips) {
+						pl = order.PipsPL;
 					} else {
-						num = 0.0;
+						pl = 0.0;
 					}
 				}
 			}
-			return num;
+			return pl;
 		}
 		public virtual double compute(SQStats stats, StatsTypeCombination combination, OrdersList ordersList, SettingsMap settings, SQStats statsLong, SQStats statsShort) {
 			return 0.0;
@@ -117,7 +116,7 @@ namespace QuantAnalyzer.Stats
 			double result;
 			try {
 				result = double.Parse(SQUtils.extractNumber(value));
-			} catch (Exception ex) {
+			} catch (Exception) {
 				result = 0.0;
 			}
 			return result;
