@@ -13,11 +13,11 @@ namespace QuantAnalyzer.Stats
 		{
 			switch (type)
 			{
-				case (sbyte) Both:
+				case Both:
 					return "Both";
-				case (sbyte) Long:
+				case Long:
 					return "Long";
-				case (sbyte) Short:
+				case Short:
 					return "Short";
 				default:
 					// Any other code prints as "?" rather than throwing.

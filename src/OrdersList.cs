@@ -268,24 +268,24 @@ namespace QuantAnalyzer.Stats
             {
                 notPortfolio = false;
             }
-            // Direction 0 or any other value means both directions are kept.
-            bool dirCrterlyUsed = (direction == -1 || direction == 1) ? true : false;
-            // Sample type 127 means all samples.
-            bool sampleCrterlyUsed = (sampleType != 127) ? true : false;
+            // Any direction other than long or short keeps both directions.
+            bool directionFilterUsed = direction == Directions.Short || direction == Directions.Long;
+            // The full sample means all samples.
+            bool sampleFilterUsed = sampleType != SampleTypes.FullSample;
             for (int i = 0; i < size(); i++)
             {
                 Order o = list[i];
                 if (notPortfolio)
                 {
-                    if (((bool)BrowserForm.user_settings["tradesBySymbols"] && !o.Symbol.Equals(parsed_resultKey["symbol"])) && !resultKey.Equals("Portfolio"))
+                    if ((BrowserForm.user_settings["tradesBySymbols"] && !o.Symbol.Equals(parsed_resultKey["symbol"])) && !resultKey.Equals("Portfolio"))
                     {
                         continue;
                     }
-                    if (((bool)BrowserForm.user_settings["tradesByMagicNumbers"] && !o.MagicNumber.ToString().Equals(parsed_resultKey["magicN"])) && !resultKey.Equals("Portfolio"))
+                    if ((BrowserForm.user_settings["tradesByMagicNumbers"] && !o.MagicNumber.ToString().Equals(parsed_resultKey["magicN"])) && !resultKey.Equals("Portfolio"))
                     {
                         continue;
                     }
-                    if (((bool)BrowserForm.user_settings["tradesByComments"] && !o.Comment.Equals(parsed_resultKey["comment"])) && !resultKey.Equals("Portfolio"))
+                    if ((BrowserForm.user_settings["tradesByComments"] && !o.Comment.Equals(parsed_resultKey["comment"])) && !resultKey.Equals("Portfolio"))
                     {
                         continue;
                     }
@@ -297,7 +297,7 @@ namespace QuantAnalyzer.Stats
                         continue;
                     }
                 }
-                if (dirCrterlyUsed)
+                if (directionFilterUsed)
                 {
                     // Direction 1 drops short orders and -1 drops long ones; orders that are
                     // neither are kept for either direction.
@@ -306,7 +306,7 @@ namespace QuantAnalyzer.Stats
                         && (!OrderTypes.isShortOrderMQL4(o.OrderType) || direction <= 0)
                     )
                     {
-                        if (sampleCrterlyUsed)
+                        if (sampleFilterUsed)
                         {
                             if (sampleType == o.SampleType)
                             {
@@ -369,7 +369,7 @@ namespace QuantAnalyzer.Stats
                 }
                 else
                 {
-                    if (sampleCrterlyUsed)
+                    if (sampleFilterUsed)
                     {
                         if (sampleType == o.SampleType)
                         {

@@ -290,7 +290,7 @@ namespace QuantAnalyzer.Stats
             var fitness = 0.0;
             try
             {
-                fitness = portfolio().stats(0, 10, 127).getDouble("Fitness");
+                fitness = portfolio().stats(Directions.Both, PlTypes.Money, SampleTypes.FullSample).getDouble("Fitness");
             }
             catch (Exception e)
             {
@@ -330,7 +330,6 @@ namespace QuantAnalyzer.Stats
             foreach (var key in BrowserForm.user_settings)
                 if (!key.Key.Equals("filterBalanceOrders"))
                     icntr += Convert.ToByte(key.Value);
-            ;
             // No grouping flag on: orders are grouped by symbol, as when only symbols are chosen.
             if (icntr <= 0)
             {
@@ -377,7 +376,7 @@ namespace QuantAnalyzer.Stats
                     Order order = ordersList.get(i);
                     // A balance order hits continue in the first enabled branch, skipping the
                     // remaining key checks for that order.
-                    if ((bool)BrowserForm.user_settings["tradesBySymbols"] && !symbols.Keys.Contains(order.Symbol) && !string.IsNullOrWhiteSpace(order.Symbol))
+                    if (BrowserForm.user_settings["tradesBySymbols"] && !symbols.Keys.Contains(order.Symbol) && !string.IsNullOrWhiteSpace(order.Symbol))
                     {
                         if (order.isBalanceOrder())
                         {
@@ -386,7 +385,7 @@ namespace QuantAnalyzer.Stats
 
                         symbols.Add(order.Symbol, new Tuple<double, double, int>(order.SymboltickSize, order.SymbolpointValue, order.Symboldigits));
                     }
-                    if ((bool)BrowserForm.user_settings["tradesByMagicNumbers"] && !magicNumbers.Keys.Contains(order.MagicNumber.ToString()) && !string.IsNullOrWhiteSpace(order.MagicNumber.ToString()))
+                    if (BrowserForm.user_settings["tradesByMagicNumbers"] && !magicNumbers.Keys.Contains(order.MagicNumber.ToString()) && !string.IsNullOrWhiteSpace(order.MagicNumber.ToString()))
                     {
                         if (order.isBalanceOrder())
                         {
@@ -396,7 +395,7 @@ namespace QuantAnalyzer.Stats
                         magicNumbers.Add(order.MagicNumber.ToString(), new Tuple<double, double, int>(order.SymboltickSize, order.SymbolpointValue,
                             order.Symboldigits));
                     }
-                    if ((bool)BrowserForm.user_settings["tradesByComments"] && !comments.Keys.Contains(order.Comment) && !string.IsNullOrWhiteSpace(order.Comment))
+                    if (BrowserForm.user_settings["tradesByComments"] && !comments.Keys.Contains(order.Comment) && !string.IsNullOrWhiteSpace(order.Comment))
                     {
                         if (order.isBalanceOrder())
                         {
@@ -411,7 +410,7 @@ namespace QuantAnalyzer.Stats
                 if (icntr < 2)
                 {
                     this.symbolsMap = new SymbolsMap();
-                    if ((bool)BrowserForm.user_settings["tradesBySymbols"])
+                    if (BrowserForm.user_settings["tradesBySymbols"])
                     {
                         foreach (var symbol in symbols)
                         {
@@ -422,7 +421,7 @@ namespace QuantAnalyzer.Stats
                             this.symbolsMap.add(symbol.Key, symbol.Key, instrument);
                         }
                     }
-                    else if ((bool)BrowserForm.user_settings["tradesByMagicNumbers"])
+                    else if (BrowserForm.user_settings["tradesByMagicNumbers"])
                     {
                         foreach (var magicN in magicNumbers)
                         {
@@ -451,7 +450,7 @@ namespace QuantAnalyzer.Stats
                     for (int n = 0; n < ordersList.size(); n++)
                     {
                         Order order = ordersList.get(n);
-                        if ((bool)BrowserForm.user_settings["tradesBySymbols"] && (bool)BrowserForm.user_settings["tradesByMagicNumbers"])
+                        if (BrowserForm.user_settings["tradesBySymbols"] && BrowserForm.user_settings["tradesByMagicNumbers"])
                         {
                             // A pair is used only when both parts passed the blank and balance
                             // checks above.
@@ -460,14 +459,14 @@ namespace QuantAnalyzer.Stats
                                 combinations.Add(order.Symbol + ":" + order.MagicNumber.ToString(), new Tuple<double, double, int>(order.SymboltickSize, order.SymbolpointValue, order.Symboldigits));
                             }
                         }
-                        else if ((bool)BrowserForm.user_settings["tradesBySymbols"] && (bool)BrowserForm.user_settings["tradesByComments"])
+                        else if (BrowserForm.user_settings["tradesBySymbols"] && BrowserForm.user_settings["tradesByComments"])
                         {
                             if (symbols.Keys.Contains(order.Symbol) && comments.Keys.Contains(order.Comment) && !combinations.Keys.Contains(order.Symbol + ":" + order.Comment))
                             {
                                 combinations.Add(order.Symbol + ":" + order.Comment, new Tuple<double, double, int>(order.SymboltickSize, order.SymbolpointValue, order.Symboldigits));
                             }
                         }
-                        else if ((bool)BrowserForm.user_settings["tradesByMagicNumbers"] && (bool)BrowserForm.user_settings["tradesByComments"])
+                        else if (BrowserForm.user_settings["tradesByMagicNumbers"] && BrowserForm.user_settings["tradesByComments"])
                         {
                             if (magicNumbers.Keys.Contains(order.MagicNumber.ToString()) && comments.Keys.Contains(order.Comment) && !combinations.Keys.Contains(order.MagicNumber.ToString() + ":" + order.Comment))
                             {

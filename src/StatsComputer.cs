@@ -204,18 +204,18 @@ namespace QuantAnalyzer.Stats
                               
                 if (result != null)
                 {
-                    if (combination.getPLType() != 10)
+                    if (combination.getPLType() != PlTypes.Money)
                     {
-                        SQStats balanceStats = result.stats(combination.getDirection(), 10,
+                        SQStats balanceStats = result.stats(combination.getDirection(), PlTypes.Money,
                             combination.getSampleType());
                         stats.copyValuesFrom(balanceStats);
                     }
 
-                    if (combination.getDirection() == 0)
+                    if (combination.getDirection() == Directions.Both)
                     {
-                        statsLong = result.stats(1, combination.getPLType(),
+                        statsLong = result.stats(Directions.Long, combination.getPLType(),
                             combination.getSampleType());
-                        statsShort = result.stats(-1, combination.getPLType(),
+                        statsShort = result.stats(Directions.Short, combination.getPLType(),
                             combination.getSampleType());
                     }
                 }
@@ -324,7 +324,7 @@ namespace QuantAnalyzer.Stats
 
             if (tradesCount > 2 && firstBiggest > 2 * (secondBiggest + thirdBiggest))
             {
-                strategyProblems |= 512;
+                strategyProblems |= BadStrategyException.ReasonOutlierTrade;
             }
 
             return strategyProblems;

@@ -12,8 +12,8 @@ namespace QuantAnalyzer.Stats
         /// <summary>
         /// These defaults are always overwritten by the constructor.
         /// </summary>
-        private sbyte plType = 10;
-        private sbyte sampleType = 127;
+        private sbyte plType = PlTypes.Money;
+        private sbyte sampleType = SampleTypes.FullSample;
 
         public StatsTypeCombination(sbyte direction, sbyte plType, sbyte sampleType)
         {

@@ -19,7 +19,7 @@ namespace QuantAnalyzer.Stats
 	        recordName = rg.getName();
             try
             {
-                SQStats stats = rg.portfolio().stats(0, 10, 127);
+                SQStats stats = rg.portfolio().stats(Directions.Both, PlTypes.Money, SampleTypes.FullSample);
                 // With no stats, trades, profit and drawdown stay 0 and the fingerprint fields
                 // stay unset.
                 if (stats != null)
