@@ -74,7 +74,7 @@ namespace QuantAnalyzer.Stats {
         public static readonly string TxtShortOptProfileAvgProfit = L.t("Cross Check filter in 'Opt. Profile / Sys. Param. Permutation': average profit", true);
         public static readonly string TxtShortOptProfileUniformDistribution = L.t("Cross Check filter in 'Opt. Profile / Sys. Param. Permutation': uniform distribution", true);
         public static readonly string TxtShortOptProfileBestOptimizationProfit = L.t("Cross Check filter in 'Opt. Profile / Sys. Param. Permutation': best Optimization profit", true);
-        public static readonly string TxtShorAdditionalMarketsFilter = L.t("Cross Check filter in 'Retest on additional markets': additional markets filter failed (multiple conditions)", true);
+        public static readonly string TxtShortAdditionalMarketsFilter = L.t("Cross Check filter in 'Retest on additional markets': additional markets filter failed (multiple conditions)", true);
         private static readonly string TxtShortReasonWrongParamsException = L.t("wrong params exception", true);
         public static readonly string TxtLongReasonNoTrades = L.t("Strategy produces no trades", true);
         public static readonly string TxtLongReasonTooLittleTrades = L.t("Strategy produces too little trades, results are not statistically significant", true);
@@ -137,7 +137,7 @@ namespace QuantAnalyzer.Stats {
                 case ReasonOptProfileAvgProfit: return TxtShortOptProfileAvgProfit;
                 case ReasonOptProfileUniformDistribution: return TxtShortOptProfileUniformDistribution;
                 case ReasonOptProfileBestOptimizationProfit: return TxtShortOptProfileBestOptimizationProfit;
-                case ReasonAdditionalMarketsFilter: return TxtShorAdditionalMarketsFilter;
+                case ReasonAdditionalMarketsFilter: return TxtShortAdditionalMarketsFilter;
                 case ReasonWrongParamsException: return TxtShortReasonWrongParamsException;
                 default:
                     if (reason >= PrefixInitialConditions && reason < PrefixNormalConditions) {

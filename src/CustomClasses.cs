@@ -26,7 +26,7 @@ namespace QuantAnalyzer.Stats
 				// the classes loaded so far.
 				while (customClassesLoader.hasNext()) {
 					string next = customClassesLoader.getNext();
-					T t = (T)((object)customClassesLoader.createInstance(next));
+					T t = (T)customClassesLoader.createInstance(next);
 					if (t != null) {
 						this.add(t);
 					}
@@ -50,7 +50,7 @@ namespace QuantAnalyzer.Stats
 		}
 		public T createNew(string className) {
 			CustomClassesLoader customClassesLoader = new CustomClassesLoader(this.dirName);
-			return (T)((object)customClassesLoader.createInstance(className));
+			return (T)customClassesLoader.createInstance(className);
 		}
 		protected void add(T instance) {
 			// Dictionary.Add throws on a repeated full type name, which aborts the rest of

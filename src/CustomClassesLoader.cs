@@ -102,14 +102,14 @@ namespace QuantAnalyzer.Stats {
 		/// </summary>
 		public List<String> getClasses(String packageName) {
 			lock (synLock) {
-				List<string> out2 = new List<string>();
+				List<string> classNames = new List<string>();
 				for (int i = 0; i < allClasses.Count; i++) {
 					string className = allClasses[i];
 					if (className.StartsWith(packageName)) {
-						out2.Add(className);
+						classNames.Add(className);
 					}
 				}
-				return out2;
+				return classNames;
 			}
 		}
 

@@ -6,8 +6,8 @@ namespace QuantAnalyzer.Stats
 		/// The range is open at dateFrom and closed at dateTo, and the check applies to the order's
 		/// open time.
 		/// </summary>
-		public long dateFrom; // miliseconds
-		public long dateTo; // miliseconds
+		public long dateFrom; // seconds
+		public long dateTo; // seconds
 
 		public OOSRange()
 		{

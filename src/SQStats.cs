@@ -35,15 +35,14 @@ namespace QuantAnalyzer.Stats
 			StatsKeyCache.StatInfo info = StatsKeyCache.getKey(key);
 			if (info != null)
 			{
-				// Type codes used throughout this class are 1 = int, 2 = long, 3 = double. Any
-				// other code throws.
+				// Any other type code throws.
 				switch (info.type)
 				{
-					case 1:
+					case StatsKeyCache.TypeInt:
 						return intValues[info.index];
-					case 3:
+					case StatsKeyCache.TypeDouble:
 						return doubleValues[info.index];
-					case 2:
+					case StatsKeyCache.TypeLong:
 						return longValues[info.index];
 					default:
 						throw new Exception("Shouldn't get here!");
@@ -122,13 +121,13 @@ namespace QuantAnalyzer.Stats
 			{
 				switch (info.type)
 				{
-					case 1:
+					case StatsKeyCache.TypeInt:
 						intValues[info.index] = value;
 						return;
-					case 3:
+					case StatsKeyCache.TypeDouble:
 						doubleValues[info.index] = value;
 						return;
-					case 2:
+					case StatsKeyCache.TypeLong:
 						longValues[info.index] = value;
 						return;
 					default:
@@ -157,15 +156,15 @@ namespace QuantAnalyzer.Stats
 			{
 				switch (info.type)
 				{
-					case 1:
+					case StatsKeyCache.TypeInt:
 						// Narrowing from long wraps on overflow in an unchecked context, so values
 						// past int range change sign.
 						intValues[info.index] = (int) value;
 						return;
-					case 3:
+					case StatsKeyCache.TypeDouble:
 						doubleValues[info.index] = value;
 						return;
-					case 2:
+					case StatsKeyCache.TypeLong:
 						longValues[info.index] = value;
 						return;
 					default:
@@ -191,14 +190,14 @@ namespace QuantAnalyzer.Stats
 			{
 				switch (info.type)
 				{
-					case 1:
+					case StatsKeyCache.TypeInt:
 						// The cast truncates toward zero, so 2.9 becomes 2 and -2.9 becomes -2.
 						intValues[info.index] = (int) value;
 						return;
-					case 3:
+					case StatsKeyCache.TypeDouble:
 						doubleValues[info.index] = value;
 						return;
-					case 2:
+					case StatsKeyCache.TypeLong:
 						longValues[info.index] = (long) value;
 						return;
 					default:
@@ -229,11 +228,11 @@ namespace QuantAnalyzer.Stats
 			{
 				switch (info.type)
 				{
-					case 1:
+					case StatsKeyCache.TypeInt:
 						return intValues[info.index];
-					case 3:
+					case StatsKeyCache.TypeDouble:
 						return (int) doubleValues[info.index];
-					case 2:
+					case StatsKeyCache.TypeLong:
 						return (int) longValues[info.index];
 					default:
 						throw new Exception("Shouldn't get here!");
@@ -273,11 +272,11 @@ namespace QuantAnalyzer.Stats
 			{
 				switch (info.type)
 				{
-					case 1:
+					case StatsKeyCache.TypeInt:
 						return intValues[info.index];
-					case 3:
+					case StatsKeyCache.TypeDouble:
 						return (long) doubleValues[info.index];
-					case 2:
+					case StatsKeyCache.TypeLong:
 						return longValues[info.index];
 					default:
 						throw new Exception("Shouldn't get here!");

@@ -30,7 +30,6 @@ namespace QuantAnalyzer.Stats
 	        }
 	
 	        double total = 0;
-	        double aux = 0;
 	        // The value -1 means "to the end". The range is from inclusive and to exclusive.
 	        if (to == -1)
 	        {
@@ -38,8 +37,7 @@ namespace QuantAnalyzer.Stats
 	        }
 	        for (int i = from; i < to; i++)
 	        {
-	            aux = values[i];
-	            total += aux;
+	            total += values[i];
 	        }
 	        // For example, [2, 4, 6] gives 12 / 3 = 4.
 	        return SQUtils.safeDivide(total, (to - from));
@@ -75,13 +73,13 @@ namespace QuantAnalyzer.Stats
 
 	        for (int i = from; i < to; i++)
 	        {
-	            double value = (double)values[i];
+	            double value = values[i];
 	            total += Math.Pow(value - mean, 2);
 	        }
 
 	        // This divides by the count, not count - 1. For example, [2, 4, 6] with mean 4 gives
 	        // sqrt(8 / 3) ≈ 1.633. An empty range with from == to gives 0 / 0, which is NaN.
-	        return (double)Math.Sqrt((total / (to - from)));
+	        return Math.Sqrt((total / (to - from)));
 	    }
 	}
 }
