@@ -58,11 +58,8 @@ namespace QuantAnalyzer.Stats
 		}
 		private SQStats getStats(ResultsGroup results, string resultKey, sbyte direction, sbyte plType, sbyte sampleType) {
 			if (this.statsValueName == null) {
-				throw new Exception(string.Concat(new string[] {
-					"There is no StatsValue defined for databank column: ",
-					this.GetType().Name,
-					"!\nYou have to define it or override getValue() method!"
-				}));
+				throw new Exception("There is no StatsValue defined for databank column: " + this.GetType().Name +
+					"!\nYou have to define it or override getValue() method!");
 			}
 			return results.subResult(resultKey).stats(direction, plType, sampleType);
 		}

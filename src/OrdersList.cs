@@ -476,7 +476,7 @@ namespace QuantAnalyzer.Stats
          * Deep copy of this OrderList
          * @return Copy of this OrderList
          */
-        public OrdersList cloneOrders2()
+        public OrdersList cloneOrders()
         {
             OrdersList clone = new OrdersList("clone");
             Order order;

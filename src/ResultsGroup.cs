@@ -47,7 +47,7 @@ namespace QuantAnalyzer.Stats
             resultName = correctName(resultName);
             resultsMap = new ResultsMap(this);
             this.resultName = resultName;
-            this.ordersList = orders.cloneOrders2();
+            this.ordersList = orders.cloneOrders();
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace QuantAnalyzer.Stats
         {
             this.resultName = orig.resultName;
             this.resultsMap = new ResultsMap(this);
-            this.ordersList = orig.ordersList.cloneOrders2();
+            this.ordersList = orig.ordersList.cloneOrders();
             this.specialValues = orig.specialValues;
             this.symbolsMap = orig.symbolsMap.getClone();
         }

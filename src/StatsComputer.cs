@@ -66,31 +66,29 @@ namespace QuantAnalyzer.Stats
             //FIRST PART - using globalStatValues - one by one, sequentially go through them to determine existence of dependencies.
             //SECOND PART - process results of FIRST PART and save these in final order to statValues Array 
 
-            //FIRST PART // Globals->copyForGraphCheck->gCFGC Trees Structures
+            //FIRST PART // the columns still to place, and the columns placed in dependency order
 
-            List<DatabankColumn> gCFGC_Checked = new List<DatabankColumn>();
-            gCFGC_Checked.AddRange(statValues);
+            List<DatabankColumn> unsortedColumns = new List<DatabankColumn>();
+            unsortedColumns.AddRange(statValues);
 
-            List<DatabankColumn> gCFGC_sorted = new List<DatabankColumn>();
-            int gCFGC_checkCounter = 0;
+            List<DatabankColumn> sortedColumns = new List<DatabankColumn>();
 
             for (int sizeCounter = 0; sizeCounter < statValues.Count; sizeCounter++)
             {
                 bool foundNewDependCheck = false;
 
-                foreach (DatabankColumn column in gCFGC_Checked.ToList())
+                foreach (DatabankColumn column in unsortedColumns.ToList())
                 {
-                    gCFGC_checkCounter++;
-                    if (checkColumnDependsOnExistingColumn(column, gCFGC_sorted))
+                    if (checkColumnDependsOnExistingColumn(column, sortedColumns))
                     {
-                        gCFGC_sorted.Add(column);
-                        gCFGC_Checked.Remove(column);
+                        sortedColumns.Add(column);
+                        unsortedColumns.Remove(column);
 
                         foundNewDependCheck = true;
                     }
                 }
 
-                if (gCFGC_Checked.Count == 0)
+                if (unsortedColumns.Count == 0)
                 {
                     break; // all columns have been placed into sorted array
                 }
@@ -104,7 +102,7 @@ namespace QuantAnalyzer.Stats
 
             //SECOND PART // StatValues->CopyToStatValues
             statValues.Clear();
-            statValues.AddRange(gCFGC_sorted);
+            statValues.AddRange(sortedColumns);
         }
 
         private static bool checkColumnDependsOnExistingColumn(DatabankColumn column,
